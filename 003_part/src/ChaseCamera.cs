@@ -123,6 +123,12 @@ public class ChaseCamera : MonoBehaviour
 		}
 	}
 
+	public void ToggleChaseRearView ()
+	{
+		m_IsChaseModeReversed = !m_IsChaseModeReversed;
+		m_CameraMode = m_IsChaseModeReversed ? new CameraMode (ReverseChaseMode) : new CameraMode (ChaseMode);
+	}
+
 	public void SetChaseMode ()
 	{
 		m_CameraMode = new CameraMode (ChaseMode);	

@@ -130,9 +130,9 @@ public class PilotPlayer : Pilot {
 
 					// Hack: we have to know if we need to fire a missile or not
 					
-					if (newTarget.targetType.subsystem == Combatant.TargetType.Kind.None 
-					    && newTarget.targetType.turret == Combatant.TargetType.Kind.None 
-					    && newTarget.targetType.objective == Combatant.TargetType.Kind.None) {
+					if (newTarget.targetType.subsystem == 0 
+					    && newTarget.targetType.turret == 0 
+					    && newTarget.targetType.objective == 0) {
 						fighter.GunScheduler(1).ammunitionKind = 0;
 					}
 
@@ -171,8 +171,8 @@ public class PilotPlayer : Pilot {
 		// Hits on whole ships update lastHitTarget. Hits on subsystems or objectives record the
 		// struck Destructible only if it can take damage.
 		if (hit && hit.faction != Combatant.Faction.Friendly) {
-			if (hit.targetType.subsystem == Combatant.TargetType.Kind.None 
-			    && hit.targetType.objective == Combatant.TargetType.Kind.None) {
+			if (hit.targetType.subsystem == 0 
+			    && hit.targetType.objective == 0) {
 				m_Radar.lastHitTarget = hit;
 			} else { // Sub- and turret-damage don't seem to count
 				// Or it's a big objective like a jump gate

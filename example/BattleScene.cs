@@ -1,0 +1,9 @@
+// The example's Battle scene.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void Battle()
+	{
+	}
+}
