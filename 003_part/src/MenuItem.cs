@@ -12,10 +12,10 @@ public class MenuItem : MonoBehaviour
 	
 	void Update ()
 	{
-		if (m_Selected)
+		// An item selected in this frame waits for the next, so the press that selected it does
+		// not move the selection on again.
+		if (m_Selected && m_SelectionFrame != Time.frameCount)
 		{
-			// Up and down are checked against the same frame's input, and the target item's own
-			// Update may also see the press in that frame.
 			if (m_PreviousItem != null && Input.GetKeyDown ("up"))
 			{
 				m_Selected = false;
@@ -45,6 +45,7 @@ public class MenuItem : MonoBehaviour
 	public void Select ()
 	{
 		m_Selected = true;
+		m_SelectionFrame = Time.frameCount;
 		UpdateMaterial ();
 	}
 
@@ -110,4 +111,5 @@ public class MenuItem : MonoBehaviour
 	public Material m_SelectedDisabledMaterial;
 		
 	private bool m_IsAnimating;
+	private int m_SelectionFrame;
 }

@@ -7,6 +7,7 @@ public class PilotMenuCircle : MonoBehaviour
 		m_Fighter = (Fighter) GetComponent (typeof (Fighter));
 		// The chosen vector fixes the normal of the plane through the tactical point that the
 		// fighter must cross.
+		m_TacticalPoint = m_Waypoint.transform.position;
 		m_ChosenVector = (m_TacticalPoint - transform.position).normalized;
 	}
 
@@ -22,6 +23,7 @@ public class PilotMenuCircle : MonoBehaviour
 		{
 			// Cut to next point
 			m_Waypoint = m_Waypoint.next;
+			m_TacticalPoint = m_Waypoint.transform.position;
 			m_ChosenVector = (m_TacticalPoint - transform.position).normalized;
 		}
 
