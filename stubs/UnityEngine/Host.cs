@@ -51,6 +51,9 @@ namespace UnityEngine
 		/// <summary>Builds a scene now, as Load does, from a builder that is not registered.</summary>
 		public static void Load(Action builder) { Engine.Load(builder); }
 
+		/// <summary>The length of one frame in seconds.</summary>
+		public const float frameTime = Engine.kFrameTime;
+
 		/// <summary>Seconds of frames run since Reset (unscaled by Time.timeScale).</summary>
 		public static float clock { get { return (float)Engine.s_Unscaled; } }
 
