@@ -14,10 +14,11 @@ public class Intersection : UnityEngine.MonoBehaviour
 	{
 		// At^2 + Bt + C = 0
 		float A = UnityEngine.Vector3.Dot(rayDirection, rayDirection);
-		// The quadratic terms are built from rayOrigin alone, so the roots come out as distances
-		// along rayDirection in units of its length.
-		float B = 2.0F * UnityEngine.Vector3.Dot(rayDirection, rayOrigin);
-		float C = UnityEngine.Vector3.Dot(rayOrigin, rayOrigin) - (sphereRadius * sphereRadius);
+		// The quadratic terms are built from the origin relative to the sphere's centre, so the
+		// roots come out as distances along rayDirection in units of its length.
+		UnityEngine.Vector3 relativeOrigin = rayOrigin - sphereCentre;
+		float B = 2.0F * UnityEngine.Vector3.Dot(rayDirection, relativeOrigin);
+		float C = UnityEngine.Vector3.Dot(relativeOrigin, relativeOrigin) - (sphereRadius * sphereRadius);
 		// calculate the discriminant to see if intersections are possible
 		float D = (B * B) - (4F * A * C);
 		// A negative discriminant means the quadratic has no real roots, so the line never meets
