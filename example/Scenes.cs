@@ -76,6 +76,7 @@ public static partial class Scenes
 		camera.tag = "MainCamera";
 		Add<Camera>(camera);
 		Add<CameraWobble>(camera);
+		Add<SepiaToneEffect>(camera);
 
 		GameObject fps = Make("FPS Counter", new Vector3(0.9f, 0.95f, 0), null);
 		Add<GUIText>(fps);

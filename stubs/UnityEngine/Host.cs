@@ -135,7 +135,10 @@ namespace UnityEngine
 		public static int quads { get { return GL.s_Quads; } }
 		public static int gizmoLines { get { return GL.s_GizmoLines; } }
 
-		/// <summary>The enabled GUITexts and shown TextMeshes of active objects, then the last frame's counts.</summary>
+		/// <summary>
+		/// The enabled GUITexts on layers the main camera shows and the shown TextMeshes of active
+		/// objects, then the last frame's counts.
+		/// </summary>
 		public static List<string> Screen()
 		{
 			List<string> lines = new List<string>();
@@ -146,7 +149,8 @@ namespace UnityEngine
 					continue;
 				}
 				GUIText guiText = go.GetComponent<GUIText>();
-				if (guiText != null && guiText.enabled)
+				Camera main = Camera.main;
+				if (guiText != null && guiText.enabled && (main == null || (main.cullingMask & (1 << go.layer)) != 0))
 				{
 					lines.Add(string.Format("GUIText  {0} \"{1}\" at {2}", go.name, guiText.text, go.transform.position));
 				}
