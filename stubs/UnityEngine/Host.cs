@@ -119,17 +119,25 @@ namespace UnityEngine
 			Console.Error.WriteLine("No context command '" + item + "' on " + script.GetType().Name);
 		}
 
-		/// <summary>The first object of the scene with that name.</summary>
-		public static GameObject Find(string name)
+		/// <summary>The objects of the scene with that name.</summary>
+		public static List<GameObject> FindAll(string name)
 		{
+			List<GameObject> found = new List<GameObject>();
 			foreach (GameObject go in Engine.SceneObjects())
 			{
 				if (go.name == name)
 				{
-					return go;
+					found.Add(go);
 				}
 			}
-			return null;
+			return found;
+		}
+
+		/// <summary>The first object of the scene with that name.</summary>
+		public static GameObject Find(string name)
+		{
+			List<GameObject> found = FindAll(name);
+			return found.Count > 0 ? found[0] : null;
 		}
 
 		public static int quads { get { return GL.s_Quads; } }
