@@ -34,6 +34,10 @@ namespace UnityEngine
 			foreach (GameObject go in s_Objects.ToArray())
 			{
 				go.m_Destroyed = true;
+				foreach (Component c in go.m_Components)
+				{
+					c.m_Destroyed = true;
+				}
 			}
 			s_Objects.Clear();
 			s_Coroutines.Clear();
