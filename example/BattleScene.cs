@@ -12,7 +12,7 @@ public static partial class Scenes
 		return match;
 	}
 
-	static Combatant Fighting(GameObject go, Combatant.Faction faction, TargetMatch type, TargetMatch preferred)
+	static Combatant Fighting(GameObject go, Combatant.Faction faction, TargetMatch type, TargetMatch preferred, float proximityRadius)
 	{
 		go.tag = "Target";
 		Combatant combatant = Add<Combatant>(go);
@@ -20,6 +20,7 @@ public static partial class Scenes
 		combatant.m_TargetType = type;
 		combatant.m_PreferredTargetTypes = preferred;
 		combatant.m_DisplayName = go.name;
+		combatant.m_ProximityRadius = proximityRadius;
 		return combatant;
 	}
 
@@ -218,7 +219,7 @@ public static partial class Scenes
 		preferred.turret = 2;
 		preferred.frigate = 2;
 		preferred.carrier = 1;
-		Fighting(go, faction, Kind("fighter", 1), preferred);
+		Fighting(go, faction, Kind("fighter", 1), preferred, 2);
 		Destructible destructible = Strength(go, 4);
 		GameObject shieldObject = Make("Shield", Vector3.zero, go.transform);
 		Shield shield = Add<Shield>(go);
@@ -256,7 +257,7 @@ public static partial class Scenes
 	static GameObject Subsystem(string name, Vector3 position, Transform parent, bool critical, GameObject explosion)
 	{
 		GameObject go = Make(name, position, parent);
-		Fighting(go, Combatant.Faction.Hostile, Kind(critical ? "objective" : "subsystem", 1), new TargetMatch());
+		Fighting(go, Combatant.Faction.Hostile, Kind(critical ? "objective" : "subsystem", 1), new TargetMatch(), 3);
 		Strength(go, 3);
 		Collide<BoxCollider>(go, false).size = new Vector3(4, 4, 4);
 		Subsystem subsystem = Add<Subsystem>(go);
@@ -275,7 +276,7 @@ public static partial class Scenes
 		GameObject go = Make("Leviathan", Vector3.zero, null);
 		Body(go, 0, 0).isKinematic = true;
 		Collide<BoxCollider>(go, false).size = new Vector3(30, 15, 100);
-		Fighting(go, Combatant.Faction.Hostile, Kind("leviathan", 1), Kind("frigate", 3));
+		Fighting(go, Combatant.Faction.Hostile, Kind("leviathan", 1), Kind("frigate", 3), 60);
 		Leviathan leviathan = Add<Leviathan>(go);
 		leviathan.m_Faction = Combatant.Faction.Hostile;
 		LeviathanDrift drift = Add<LeviathanDrift>(go);
@@ -315,7 +316,7 @@ public static partial class Scenes
 		Subsystem("Reactor Core 2", new Vector3(-6, -8, -20), reactors.transform, true, explosion);
 
 		GameObject gimbal = Make("Beam Turret", new Vector3(0, 9, 0), go.transform);
-		Fighting(gimbal, Combatant.Faction.Hostile, Kind("turret", 1), Kind("fighter", 4));
+		Fighting(gimbal, Combatant.Faction.Hostile, Kind("turret", 1), Kind("fighter", 4), 2);
 		Strength(gimbal, 3);
 		Gun(gimbal, "primary", beam, beam, 0, gimbal.transform).m_Delay = 0.5f;
 		TurretGimbal turret = Add<TurretGimbal>(gimbal);
@@ -326,7 +327,7 @@ public static partial class Scenes
 		Add<AutoAim>(Make("Beam Mount", new Vector3(0, 10, 1), gimbal.transform)).m_Combatant = gimbal.GetComponent<Combatant>();
 
 		GameObject jointed = Make("Gun Turret", new Vector3(0, -9, 10), go.transform);
-		Fighting(jointed, Combatant.Faction.Hostile, Kind("turret", 1), Kind("fighter", 4));
+		Fighting(jointed, Combatant.Faction.Hostile, Kind("turret", 1), Kind("fighter", 4), 2);
 		Strength(jointed, 3);
 		GameObject turntable = Make("Turntable", new Vector3(0, -9, 10), jointed.transform);
 		GameObject elevation = Make("Elevation", new Vector3(0, -10, 10), turntable.transform);
@@ -363,13 +364,13 @@ public static partial class Scenes
 		Body(go, 30, 20);
 		Collide<BoxCollider>(go, false).size = new Vector3(10, 6, 40);
 		Add<MeshRenderer>(go).sharedMaterial = Paint("Frigate Hull", Color.grey);
-		Fighting(go, Combatant.Faction.Friendly, Kind("frigate", 1), Kind("leviathan", 4));
+		Fighting(go, Combatant.Faction.Friendly, Kind("frigate", 1), Kind("leviathan", 4), 25);
 		Strength(go, 40);
 		GameObject zone = Make("Navigation Zone", Vector3.zero, go.transform);
 		zone.tag = "Navigation Zone";
 		Collide<BoxCollider>(zone, true).size = new Vector3(30, 20, 80);
 		GameObject gimbal = Make("Frigate Turret", new Vector3(0, 4, 10), go.transform);
-		Fighting(gimbal, Combatant.Faction.Friendly, Kind("turret", 1), Kind("fighter", 4));
+		Fighting(gimbal, Combatant.Faction.Friendly, Kind("turret", 1), Kind("fighter", 4), 2);
 		Gun(gimbal, "primary", bullet, bullet, 60, gimbal.transform).m_Delay = 0.3f;
 		TurretGimbal turret = Add<TurretGimbal>(gimbal);
 		turret.m_Base = go.transform;
@@ -517,7 +518,7 @@ public static partial class Scenes
 		// The carrier and its squadron.
 		GameObject carrierObject = Make("Carrier", Vector3.zero, null);
 		Body(carrierObject, 0, 0).isKinematic = true;
-		Fighting(carrierObject, Combatant.Faction.Friendly, Kind("carrier", 1), new TargetMatch());
+		Fighting(carrierObject, Combatant.Faction.Friendly, Kind("carrier", 1), new TargetMatch(), 25);
 		Strength(carrierObject, 100).m_Invulnerable = true;
 		BoxCollider dock = Collide<BoxCollider>(carrierObject, true);
 		dock.center = new Vector3(0, 0, -20);
@@ -572,14 +573,14 @@ public static partial class Scenes
 			gunship.transform.rotation = Quaternion.LookRotation(Vector3.back);
 			Body(gunship, 1, 3);
 			Collide<BoxCollider>(gunship, false).size = new Vector3(6, 4, 12);
-			Fighting(gunship, Combatant.Faction.Hostile, Kind("corvette", 1), Kind("frigate", 4));
+			Fighting(gunship, Combatant.Faction.Hostile, Kind("corvette", 1), Kind("frigate", 4), 8);
 			Strength(gunship, 10);
 			Add<PilotGunship>(gunship);
 			Fighter engines = Add<Fighter>(gunship);
 			engines.m_IsPowered = true;
 			engines.m_Thrust = 3;
 			GameObject mainTurret = Make("Gunship Turret", gunship.transform.position + Vector3.up * 3, gunship.transform);
-			Fighting(mainTurret, Combatant.Faction.Hostile, Kind("turret", 1), Kind("fighter", 4));
+			Fighting(mainTurret, Combatant.Faction.Hostile, Kind("turret", 1), Kind("fighter", 4), 2);
 			GameObject turntable = Make("Turntable", mainTurret.transform.position, mainTurret.transform);
 			GameObject elevation = Make("Elevation", mainTurret.transform.position + Vector3.up, turntable.transform);
 			Gun(mainTurret, "primary", bullet, bullet, 60, elevation.transform).m_Delay = 0.4f;
