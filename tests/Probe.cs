@@ -22,6 +22,13 @@ public class Probe : MonoBehaviour
 	void OnTriggerStay(Collider other) { s_Log.Add(name + " OnTriggerStay " + other.name); }
 	void OnTriggerExit(Collider other) { s_Log.Add(name + " OnTriggerExit " + other.name); }
 	void OnCollisionEnter(Collision c) { s_Log.Add(name + " OnCollisionEnter " + c.collider.name); }
+	void OnBulletHit(Bullet bullet) { s_Log.Add(name + " OnBulletHit " + bullet.damage); }
+	void OnSuccessfulShot(Collider victim) { s_Log.Add(name + " OnSuccessfulShot " + victim.name); }
+	void OnGunFired(Bullet bullet) { s_Log.Add(name + " OnGunFired"); }
+	void OnDestroyed() { s_Log.Add(name + " OnDestroyed"); }
+	void OnDamage(float damage) { s_Log.Add(name + " OnDamage " + damage.ToString("F2")); }
+	void OnShieldRestart() { s_Log.Add(name + " OnShieldRestart"); }
+	void OnTimeOut() { s_Log.Add(name + " OnTimeOut"); }
 
 	IEnumerator Steps()
 	{
