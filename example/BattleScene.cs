@@ -143,9 +143,11 @@ public static partial class Scenes
 	{
 		GameObject go = Projectile("Missile", burst, null, null);
 		go.rigidbody.drag = 1;
+		go.rigidbody.angularDrag = 3;
 		MissileChase missile = Add<MissileChase>(go);
 		missile.m_Thrust = 40;
 		missile.m_TorqueFactor = 2;
+		missile.m_MaxTorque = 4;
 		missile.m_NeedsBroadcasting = true;
 		missile.m_BurstPrefab = explosion;
 		missile.m_Damage = 2;
