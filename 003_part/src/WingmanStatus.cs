@@ -2,17 +2,17 @@
 public class WingmanStatus : UnityEngine.MonoBehaviour
 {
 	/// The colour of a shielded wingman.
-	private static UnityEngine.Color s_ShieldedColour;
+	private static UnityEngine.Color s_ShieldedColour = new UnityEngine.Color(0.3f, 0.6f, 1.0f);
 	/// The colour of an unshielded wingman.
-	private static UnityEngine.Color s_NormalColour;
+	private static UnityEngine.Color s_NormalColour = new UnityEngine.Color(0.3f, 1.0f, 0.3f);
 	/// The colour of a damaged wingman.
-	private static UnityEngine.Color s_DamagedColour;
+	private static UnityEngine.Color s_DamagedColour = new UnityEngine.Color(1.0f, 0.2f, 0.2f);
 	/// The colour of the player.
-	private static UnityEngine.Color s_PlayerColour;
+	private static UnityEngine.Color s_PlayerColour = new UnityEngine.Color(1.0f, 0.9f, 0.3f);
 	/// The colour of a the status display when flashing.
-	private static UnityEngine.Color s_FlashColour;
+	private static UnityEngine.Color s_FlashColour = UnityEngine.Color.white;
 	/// The colour of the squad member when dead.
-	private static UnityEngine.Color s_DeadColour;
+	private static UnityEngine.Color s_DeadColour = new UnityEngine.Color(0.3f, 0.3f, 0.3f, 0.5f);
 	
 	/// The squad member this display is tracking.
 	private Combatant m_Wingman;
