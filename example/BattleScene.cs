@@ -637,6 +637,8 @@ public static partial class Scenes
 		wandering.m_TargetType = Kind("corvette", 1);
 		wandering.m_PreferredTargetTypes = new TargetMatch();
 		PilotFlyStraight straight = Add<PilotFlyStraight>(wanderer);
+		straight.thrustScale = 5;
+		straight.yawScale = 1;
 		straight.gunLeft = Particles(Make("Left Gun", new Vector3(-100, 30, 151), wanderer.transform), true);
 		straight.gunRight = Particles(Make("Right Gun", new Vector3(-100, 30, 151), wanderer.transform), true);
 
