@@ -273,7 +273,7 @@ public static partial class Scenes
 		return go;
 	}
 
-	static GameObject LeviathanPrefab(GameObject fighter, GameObject beam, GameObject bullet, GameObject explosion, GameObject bigExplosion)
+	static GameObject LeviathanPrefab(GameObject fighter, GameObject beam, GameObject bullet, GameObject burst, GameObject bigExplosion)
 	{
 		GameObject go = Make("Leviathan", Vector3.zero, null);
 		Body(go, 0, 0).isKinematic = true;
@@ -311,11 +311,14 @@ public static partial class Scenes
 		second.m_GroupsToUnlock = new ObjectiveGroup[0];
 		second.m_IsUnlocked = false;
 		second.m_UnlockMessage = "destroy the reactor cores";
-		second.m_DestroyAllChildrenWhenDestroyed = true;
-		Subsystem("Shield Generator 1", new Vector3(12, 8, 20), shields.transform, false, explosion);
-		Subsystem("Shield Generator 2", new Vector3(-12, 8, 20), shields.transform, false, explosion).GetComponent<Subsystem>().m_DestroyPeersWhenDestroyed = true;
-		Subsystem("Reactor Core 1", new Vector3(6, -8, -20), reactors.transform, true, explosion);
-		Subsystem("Reactor Core 2", new Vector3(-6, -8, -20), reactors.transform, true, explosion);
+		first.m_DestroyAllChildrenWhenDestroyed = true;
+		Subsystem("Shield Generator 1", new Vector3(12, 8, 20), shields.transform, false, burst);
+		Subsystem("Shield Generator 2", new Vector3(-12, 8, 20), shields.transform, false, burst).GetComponent<Subsystem>().m_DestroyPeersWhenDestroyed = true;
+		GameObject projector = Make("Shield Projector", new Vector3(0, 10, 20), shields.transform);
+		Particles(projector, false);
+		Add<EmitParticlesOnDestroyed>(projector);
+		Subsystem("Reactor Core 1", new Vector3(6, -8, -20), reactors.transform, true, burst);
+		Subsystem("Reactor Core 2", new Vector3(-6, -8, -20), reactors.transform, true, burst);
 
 		GameObject gimbal = Make("Beam Turret", new Vector3(0, 9, 0), go.transform);
 		Fighting(gimbal, Combatant.Faction.Hostile, Kind("turret", 1), Kind("fighter", 4), 2);
@@ -415,7 +418,7 @@ public static partial class Scenes
 		GameObject beam = BeamPrefab(hitBurst);
 		GameObject squadronFighter = FighterPrefab("Fighter", Combatant.Faction.Friendly, bullet, missile, torpedo, explosion, wreck, shieldBurst, true);
 		GameObject enemyFighter = FighterPrefab("Interceptor", Combatant.Faction.Hostile, bullet, missile, torpedo, explosion, wreck, shieldBurst, false);
-		GameObject leviathanShip = LeviathanPrefab(enemyFighter, beam, bullet, explosion, bigExplosion);
+		GameObject leviathanShip = LeviathanPrefab(enemyFighter, beam, bullet, burst, bigExplosion);
 		GameObject frigateShip = FrigatePrefab(bullet, explosion);
 
 		// Cameras.

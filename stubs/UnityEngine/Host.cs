@@ -140,7 +140,10 @@ namespace UnityEngine
 			return found.Count > 0 ? found[0] : null;
 		}
 
-		public static int quads { get { return GL.s_Quads; } }
+		public static int quads { get { return GL.s_QuadColours.Count; } }
+
+		/// <summary>The colour of each GL quad of the last frame.</summary>
+		public static List<Color> quadColours { get { return new List<Color>(GL.s_QuadColours); } }
 		public static int gizmoLines { get { return GL.s_GizmoLines; } }
 
 		/// <summary>
@@ -170,7 +173,7 @@ namespace UnityEngine
 					lines.Add(string.Format("TextMesh {0} \"{1}\" at {2}{3}", go.name, textMesh.text, go.transform.position, alpha));
 				}
 			}
-			lines.Add(string.Format(CultureInfo.InvariantCulture, "GL quads {0}, gizmo lines {1}, level {2}, time {3:F2}", GL.s_Quads, GL.s_GizmoLines, Engine.s_LoadedLevel, Time.time));
+			lines.Add(string.Format(CultureInfo.InvariantCulture, "GL quads {0}, gizmo lines {1}, level {2}, time {3:F2}", GL.s_QuadColours.Count, GL.s_GizmoLines, Engine.s_LoadedLevel, Time.time));
 			return lines;
 		}
 	}

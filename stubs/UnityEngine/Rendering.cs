@@ -210,26 +210,35 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>Counts the quads of the frame.</summary>
+	/// <summary>Records the quads of the frame and their colours.</summary>
 	public static class GL
 	{
 		public const int QUADS = 7;
 		static int s_Vertices;
-		internal static int s_Quads;
+		static Color s_Colour = UnityEngine.Color.white;
+		internal static readonly List<Color> s_QuadColours = new List<Color>();
 		internal static int s_GizmoLines;
 		internal static int s_GizmoIcons;
 
 		internal static void BeginFrame()
 		{
-			s_Quads = 0;
+			s_QuadColours.Clear();
 			s_GizmoLines = 0;
 			s_GizmoIcons = 0;
 		}
 
 		public static void LoadProjectionMatrix(Matrix4x4 projection) { }
 		public static void Begin(int mode) { s_Vertices = 0; }
-		public static void End() { s_Quads += s_Vertices / 4; }
-		public static void Color(Color color) { }
+
+		public static void End()
+		{
+			for (int i = 0; i < s_Vertices / 4; i++)
+			{
+				s_QuadColours.Add(s_Colour);
+			}
+		}
+
+		public static void Color(Color color) { s_Colour = color; }
 		public static void TexCoord2(float x, float y) { }
 		public static void Vertex3(float x, float y, float z) { s_Vertices++; }
 	}
