@@ -52,8 +52,9 @@ public class PlayerFlightTests
 		GameObject fired = Host.FindAll("Bullet(Clone)").Find(delegate(GameObject b) { return b.GetComponent<Bullet>().creator == player.transform; });
 		Assert.Same(gunship.transform, fired.GetComponent<Bullet>().target);
 		Assert.True(Game.RunUntil(delegate { return GlobalControls.radar.lastHitTarget == gunship; }, 2));
+		Assert.True(Game.RunUntil(delegate { return gunship == null; }, 10));
+		Assert.NotNull(Host.Find("Wreck(Clone)"));
 
-		Host.Release("Fire1");
 		Host.Run(0.2f);
 		Assert.False(Game.Get<GUIText>("Lock").enabled);
 	}
