@@ -7,29 +7,6 @@ public class AiTests
 {
 	static GameObject s_Interceptor;
 
-	static void Battle(float seconds)
-	{
-		Game.Load("Battle");
-		Host.Run(seconds);
-		s_Interceptor = Game.Get<LaunchController>("Launch Bay").m_ShipPrefab;
-		Probe.s_Log.Clear();
-	}
-
-	static Combatant Target(string name, Vector3 position, Combatant.Faction faction)
-	{
-		GameObject go = new GameObject(name);
-		go.tag = "Target";
-		go.transform.position = position;
-		((Rigidbody)go.AddComponent(typeof(Rigidbody))).isKinematic = true;
-		((SphereCollider)go.AddComponent(typeof(SphereCollider))).radius = 2;
-		Combatant combatant = (Combatant)go.AddComponent(typeof(Combatant));
-		combatant.m_Faction = faction;
-		combatant.m_TargetType = new TargetMatch();
-		combatant.m_TargetType.fighter = 1;
-		combatant.m_PreferredTargetTypes = new TargetMatch();
-		return combatant;
-	}
-
 	static Bullet ShotBy(Combatant shooter)
 	{
 		Bullet bullet = (Bullet)new GameObject("Shot").AddComponent(typeof(Bullet));
@@ -54,8 +31,8 @@ public class AiTests
 	[Fact]
 	public void InterceptorAdvancesAttacksRetreatsFlanksAndCircles()
 	{
-		Battle(0.1f);
-		Combatant prey = Target("Prey", new Vector3(5000, 0, 150), Combatant.Faction.Friendly);
+		s_Interceptor = Game.Battle(0.1f);
+		Combatant prey = Game.Target("Prey", new Vector3(5000, 0, 150), Combatant.Faction.Friendly, "fighter");
 		GameObject ship = (GameObject)Object.Instantiate(s_Interceptor, new Vector3(5000, 0, 0), Quaternion.identity);
 		ship.BroadcastMessage("OnPowerOn");
 		PilotInterceptor pilot = ship.GetComponent<PilotInterceptor>();
@@ -76,7 +53,7 @@ public class AiTests
 			seen.GetRange(seen.Count - 4, 4).ToArray());
 		Assert.True(fired);
 
-		Combatant shooter = Target("Shooter", new Vector3(5050, 0, 0), Combatant.Faction.Friendly);
+		Combatant shooter = Game.Target("Shooter", new Vector3(5050, 0, 0), Combatant.Faction.Friendly, "fighter");
 		shooter.m_PreferredTargetTypes.fighter = 5;
 		ship.SendMessage("OnBulletHit", ShotBy(shooter));
 		Assert.Same(shooter, pilot.m_Target);
@@ -95,7 +72,7 @@ public class AiTests
 	[Fact]
 	public void LaunchedInterceptorFollowsItsWaypointsThenAdvances()
 	{
-		Battle(0.1f);
+		s_Interceptor = Game.Battle(0.1f);
 		Waypoint[] path = new Waypoint[2];
 		for (int i = 0; i < 2; i++)
 		{
@@ -121,7 +98,7 @@ public class AiTests
 	[Fact]
 	public void GunshipTargetsArmsItsTurretAndReactsToHitsAndCollisions()
 	{
-		Battle(3);
+		s_Interceptor = Game.Battle(3);
 		PilotGunship pilot = Game.Get<PilotGunship>("Gunship 0");
 		Assert.NotNull(pilot.m_Target);
 		Assert.True(Combatant.Get(pilot.gameObject).IsHostileTo(pilot.m_Target));
@@ -134,7 +111,7 @@ public class AiTests
 
 		pilot.SendMessage("OnCollisionEnter", null);
 		Assert.Equal(PilotGunship.Action.Retreat, pilot.action);
-		Combatant shooter = Target("Shooter", pilot.transform.position + new Vector3(0, 60, 0), Combatant.Faction.Friendly);
+		Combatant shooter = Game.Target("Shooter", pilot.transform.position + new Vector3(0, 60, 0), Combatant.Faction.Friendly, "fighter");
 		pilot.SendMessage("OnBulletHit", ShotBy(shooter));
 		Assert.Same(shooter, pilot.m_Target);
 		Assert.Equal(PilotGunship.Action.Flank, pilot.action);
@@ -151,7 +128,7 @@ public class AiTests
 	[Fact]
 	public void WandererFliesAndTurnsAtRandomWithItsGunsOff()
 	{
-		Battle(0.1f);
+		s_Interceptor = Game.Battle(0.1f);
 		PilotFlyStraight pilot = Game.Get<PilotFlyStraight>("Wanderer");
 		Vector3 start = pilot.transform.position;
 		bool turned = false;
@@ -168,7 +145,7 @@ public class AiTests
 	[Fact]
 	public void LaunchControllerSendsAWaveWhileThePlayerIsNear()
 	{
-		Battle(5.5f);
+		s_Interceptor = Game.Battle(5.5f);
 		LaunchController controller = Game.Get<LaunchController>("Launch Bay");
 		controller.transform.root.position = GlobalControls.player.transform.position + new Vector3(0, 0, 250);
 		Host.Run(controller.m_ThoughtDelay + controller.m_LaunchDelay * 2);
@@ -193,7 +170,7 @@ public class AiTests
 	[Fact]
 	public void PlayerRelauncherLaunchesThePlayerShipOnce()
 	{
-		Battle(0.1f);
+		s_Interceptor = Game.Battle(0.1f);
 		GameObject relauncherObject = new GameObject("Relauncher");
 		PlayerRelauncher relauncher = (PlayerRelauncher)relauncherObject.AddComponent(typeof(PlayerRelauncher));
 		relauncher.m_PlayerPrefab = s_Interceptor;
@@ -211,7 +188,7 @@ public class AiTests
 	[Fact]
 	public void FleetParksItsShipsThenPlacesThemInABowedArrayByTeleport()
 	{
-		Battle(0.1f);
+		s_Interceptor = Game.Battle(0.1f);
 		Fleet fleet = Game.Get<Fleet>("Strike Fleet");
 		List<GameObject> frigates = Host.FindAll("Frigate(Clone)");
 		Assert.Equal(3, frigates.Count);
@@ -244,7 +221,7 @@ public class AiTests
 	[Fact]
 	public void FrigatesTargetCloseInHandTargetsToTurretsAndLeaveOthersZones()
 	{
-		Battle(4.05f);
+		s_Interceptor = Game.Battle(4.05f);
 		List<GameObject> frigates = Host.FindAll("Frigate(Clone)");
 		frigates[1].transform.position = frigates[0].transform.position + new Vector3(5, 0, 0);
 		Host.Run(0.5f);
@@ -255,10 +232,10 @@ public class AiTests
 		Frigate frigate = frigates[2].GetComponent<Frigate>();
 		Assert.NotNull(frigate.m_Target);
 		Assert.Same(frigate.m_Target, frigate.m_PrimaryTurrets[0].target);
-		frigate.m_Target = Target("Far", frigate.transform.position + frigate.transform.forward * 2000, Combatant.Faction.Hostile);
+		frigate.m_Target = Game.Target("Far", frigate.transform.position + frigate.transform.forward * 2000, Combatant.Faction.Hostile, "fighter");
 		Host.Run(1);
 		Assert.True(Vector3.Dot(frigate.rigidbody.velocity, frigate.transform.forward) > 5);
-		frigate.m_Target = Target("Near", frigate.transform.position + frigate.transform.forward * 50, Combatant.Faction.Hostile);
+		frigate.m_Target = Game.Target("Near", frigate.transform.position + frigate.transform.forward * 50, Combatant.Faction.Hostile, "fighter");
 		Host.Run(1);
 		Assert.True(Vector3.Dot(frigate.rigidbody.velocity, frigate.transform.forward) < -5);
 	}

@@ -5,31 +5,6 @@ using Xunit;
 /// <summary>Jobs 26 to 31: turrets, the leviathan's arrival, objectives, scoring, targeting and radar.</summary>
 public class CombatSystemsTests
 {
-	static void Battle(float seconds)
-	{
-		Game.Load("Battle");
-		Host.Run(seconds);
-		Probe.s_Log.Clear();
-	}
-
-	static Combatant Target(string name, Vector3 position, Combatant.Faction faction, string kind)
-	{
-		GameObject go = new GameObject(name);
-		go.tag = "Target";
-		go.transform.position = position;
-		((Rigidbody)go.AddComponent(typeof(Rigidbody))).isKinematic = true;
-		((SphereCollider)go.AddComponent(typeof(SphereCollider))).radius = 1;
-		Combatant combatant = (Combatant)go.AddComponent(typeof(Combatant));
-		combatant.m_Faction = faction;
-		combatant.m_TargetType = new TargetMatch();
-		if (kind != null)
-		{
-			typeof(TargetMatch).GetField(kind).SetValue(combatant.m_TargetType, 1);
-		}
-		combatant.m_PreferredTargetTypes = new TargetMatch();
-		return combatant;
-	}
-
 	static T Part<T>(string name, Vector3 position, Transform parent) where T : Component
 	{
 		GameObject go = new GameObject(name);
@@ -50,7 +25,7 @@ public class CombatSystemsTests
 	[Fact]
 	public void TurretGimbalTurnsAtItsSpeedFiresWhenAlignedAndReturnsToRest()
 	{
-		Battle(0.1f);
+		Game.Battle(0.1f);
 		Transform hull = new GameObject("Hull").transform;
 		hull.position = new Vector3(4000, 0, 0);
 		TurretGimbal turret = Part<TurretGimbal>("Gimbal", hull.position, hull);
@@ -60,7 +35,7 @@ public class CombatSystemsTests
 		((Combatant)turret.gameObject.AddComponent(typeof(Combatant))).m_Faction = Combatant.Faction.Hostile;
 		GunScheduler gun = Gun(turret.gameObject);
 		Host.Run(0.1f);
-		Combatant target = Target("Right", hull.position + new Vector3(100, 0, 0), Combatant.Faction.Friendly, "fighter");
+		Combatant target = Game.Target("Right", hull.position + new Vector3(100, 0, 0), Combatant.Faction.Friendly, "fighter");
 		turret.target = target;
 		Host.Run(0.1f);
 		float yaw = turret.transform.localRotation.y;
@@ -83,7 +58,7 @@ public class CombatSystemsTests
 		limitedCombatant.m_Faction = Combatant.Faction.Hostile;
 		limitedCombatant.m_PreferredTargetTypes = new TargetMatch();
 		Gun(limited.gameObject);
-		Target("Above", limited.transform.position + new Vector3(0, 200, 20), Combatant.Faction.Friendly, "fighter");
+		Game.Target("Above", limited.transform.position + new Vector3(0, 200, 20), Combatant.Faction.Friendly, "fighter");
 		Host.Run(3.5f);
 		Assert.NotNull(limited.target);
 		Assert.Null(Combatant.Get(limited.gameObject).attackingTarget);
@@ -92,7 +67,7 @@ public class CombatSystemsTests
 	[Fact]
 	public void JointTurretSetsHingeTargetsAndAutoAimFollowsInsideItsCone()
 	{
-		Battle(0.1f);
+		Game.Battle(0.1f);
 		Transform hull = new GameObject("Hull").transform;
 		hull.position = new Vector3(4000, 0, 0);
 		GameObject turretObject = new GameObject("Joint Turret");
@@ -108,20 +83,20 @@ public class CombatSystemsTests
 		mount.m_Combatant = Combatant.Get(turretObject);
 		Host.Run(0.1f);
 
-		turret.target = Target("Side", hull.position + new Vector3(100, 100, 0), Combatant.Faction.Friendly, "fighter");
+		turret.target = Game.Target("Side", hull.position + new Vector3(100, 100, 0), Combatant.Faction.Friendly, "fighter");
 		Host.Run(0.3f);
 		Assert.Equal(90f, turret.m_TurntableJoint.spring.targetPosition, 1);
 		Assert.Equal(-90f, turret.m_ElevationJoint.spring.targetPosition, 1);
 		Assert.False(gun.firing);
 
-		Combatant ahead = Target("Ahead", hull.position + new Vector3(2, 0, 100), Combatant.Faction.Friendly, "fighter");
+		Combatant ahead = Game.Target("Ahead", hull.position + new Vector3(2, 0, 100), Combatant.Faction.Friendly, "fighter");
 		turret.target = ahead;
 		Host.Run(0.3f);
 		Assert.True(gun.firing);
 		Combatant.Get(turretObject).attackingTarget = ahead;
 		Host.Run(Host.frameTime);
 		Assert.True(Vector3.Angle(mount.transform.forward, ahead.transform.position - mount.transform.position) < 0.01f);
-		Combatant.Get(turretObject).attackingTarget = Target("Behind", hull.position - new Vector3(0, 0, 100), Combatant.Faction.Friendly, "fighter");
+		Combatant.Get(turretObject).attackingTarget = Game.Target("Behind", hull.position - new Vector3(0, 0, 100), Combatant.Faction.Friendly, "fighter");
 		Host.Run(Host.frameTime);
 		Assert.Equal(Quaternion.identity.w, mount.transform.localRotation.w, 4);
 	}
@@ -129,7 +104,7 @@ public class CombatSystemsTests
 	[Fact]
 	public void LeviathanArrivesThroughATunnelOnTheFarClipSphereThenDriftsAndSlows()
 	{
-		Battle(1.9f);
+		Game.Battle(1.9f);
 		GameObject leviathan = Host.Find("Leviathan(Clone)");
 		Assert.Same(Host.Find("Offstage").transform, leviathan.transform.parent);
 		Host.Run(0.2f);
@@ -178,7 +153,7 @@ public class CombatSystemsTests
 	[Fact]
 	public void ObjectivesUnlockInTurnAndTheLeviathanExplodesWhenItsCriticalSystemsAreGone()
 	{
-		Battle(6);
+		Game.Battle(6);
 		GameObject core = Host.Find("Reactor Core 1");
 		Subsystem coreSystem = core.GetComponent<Subsystem>();
 		Assert.False(coreSystem.m_Marker.renderer.enabled);
@@ -212,7 +187,7 @@ public class CombatSystemsTests
 	[Fact]
 	public void ScoreKeeperCountsLossesAndTheDockedPlayerWins()
 	{
-		Battle(6);
+		Game.Battle(6);
 		ScoreKeeper score = GlobalControls.scoreKeeper;
 		Assert.Equal(1, score.leviathans);
 		Host.Find("Leviathan(Clone)").BroadcastMessage("OnDestroyed", null);
@@ -241,11 +216,11 @@ public class CombatSystemsTests
 	[Fact]
 	public void LeviathanLossesCountDownInTheNarratorsLine()
 	{
-		Battle(0.1f);
+		Game.Battle(0.1f);
 		ScoreKeeper score = GlobalControls.scoreKeeper;
-		Combatant first = Target("First", new Vector3(4000, 0, 0), Combatant.Faction.Hostile, "leviathan");
-		Combatant second = Target("Second", new Vector3(4100, 0, 0), Combatant.Faction.Hostile, "leviathan");
-		Combatant friend = Target("Friend", new Vector3(4200, 0, 0), Combatant.Faction.Friendly, "fighter");
+		Combatant first = Game.Target("First", new Vector3(4000, 0, 0), Combatant.Faction.Hostile, "leviathan");
+		Combatant second = Game.Target("Second", new Vector3(4100, 0, 0), Combatant.Faction.Hostile, "leviathan");
+		Combatant friend = Game.Target("Friend", new Vector3(4200, 0, 0), Combatant.Faction.Friendly, "fighter");
 		Host.Run(0.1f);
 		Assert.Equal(3, score.leviathans);
 		first.SendMessage("OnDestroyed");
@@ -259,14 +234,14 @@ public class CombatSystemsTests
 	[Fact]
 	public void CombatantPicksTheBestHostileTargetAndSeesItByRay()
 	{
-		Battle(0.1f);
-		Combatant hunter = Target("Hunter", new Vector3(4000, 0, 0), Combatant.Faction.Friendly, "fighter");
+		Game.Battle(0.1f);
+		Combatant hunter = Game.Target("Hunter", new Vector3(4000, 0, 0), Combatant.Faction.Friendly, "fighter");
 		hunter.m_PreferredTargetTypes.corvette = 4;
-		Combatant near = Target("Near", new Vector3(4000, 0, 50), Combatant.Faction.Hostile, "fighter");
-		Combatant preferred = Target("Preferred", new Vector3(4000, 0, 100), Combatant.Faction.Hostile, "corvette");
-		Combatant wide = Target("Wide", new Vector3(4030, 0, 20), Combatant.Faction.Hostile, "corvette");
-		Combatant friend = Target("Friend", new Vector3(4020, 0, 10), Combatant.Faction.Friendly, "corvette");
-		Combatant neutral = Target("Neutral", new Vector3(3980, 0, 5), Combatant.Faction.None, "corvette");
+		Combatant near = Game.Target("Near", new Vector3(4000, 0, 50), Combatant.Faction.Hostile, "fighter");
+		Combatant preferred = Game.Target("Preferred", new Vector3(4000, 0, 100), Combatant.Faction.Hostile, "corvette");
+		Combatant wide = Game.Target("Wide", new Vector3(4030, 0, 20), Combatant.Faction.Hostile, "corvette");
+		Combatant friend = Game.Target("Friend", new Vector3(4020, 0, 10), Combatant.Faction.Friendly, "corvette");
+		Combatant neutral = Game.Target("Neutral", new Vector3(3980, 0, 5), Combatant.Faction.None, "corvette");
 
 		Assert.Same(preferred, hunter.FindBestTarget(hunter.transform.position, Vector3.forward, 1000, 10));
 		Assert.Same(wide, hunter.FindBestTarget(hunter.transform.position, 1000));
@@ -289,7 +264,7 @@ public class CombatSystemsTests
 	[Fact]
 	public void RadarDrawsAQuadPerCombatantOnlyWhileFollowingThePlayer()
 	{
-		Battle(8);
+		Game.Battle(8);
 		Radar radar = GlobalControls.radar;
 		Assert.True(radar.camera.enabled);
 		int markers = Host.quads;

@@ -6,13 +6,6 @@ using Xunit;
 /// <summary>Jobs 32 to 38: reticle, status overlay, wingman status, pause, cameras, ambient effects and level-design helpers.</summary>
 public class HudAndEffectsTests
 {
-	static void Battle(float seconds)
-	{
-		Game.Load("Battle");
-		Host.Run(seconds);
-		Probe.s_Log.Clear();
-	}
-
 	static GameObject Block(Vector3 position)
 	{
 		GameObject block = new GameObject("Block");
@@ -24,7 +17,7 @@ public class HudAndEffectsTests
 	[Fact]
 	public void ReticleShowsBWhenSomethingIsWithin80AheadAndHidesInRearView()
 	{
-		Battle(8);
+		Game.Battle(8);
 		TextMesh reticle = Game.Get<TextMesh>("Reticle");
 		GameObject player = GlobalControls.player;
 		Assert.Equal("A", reticle.text);
@@ -44,7 +37,7 @@ public class HudAndEffectsTests
 	[Fact]
 	public void StatusOverlayFlashesWarnsOfMissilesAndStartsAfreshForANewPlayer()
 	{
-		Battle(0.5f);
+		Game.Battle(0.5f);
 		StatusOverlay overlay = GlobalControls.statusOverlay;
 		Object.Instantiate(Game.Get<Exploder>("Leviathan(Clone)").m_ExplosionPrefab, new Vector3(0, 0, 500), Quaternion.identity);
 		Host.Run(0.1f);
@@ -71,7 +64,7 @@ public class HudAndEffectsTests
 	[Fact]
 	public void WingmanStatusColoursFollowTheWingmansDestructible()
 	{
-		Battle(8);
+		Game.Battle(8);
 		GameObject wingman = Host.Find("Fighter(Clone)");
 		WingmanStatus status = wingman.GetComponent<WingmanStatus>();
 		Color shielded = status.colour;
@@ -109,7 +102,7 @@ public class HudAndEffectsTests
 	[Fact]
 	public void PauseStopsTimeAndSoundShiftSlowsShiftAltBreaksCmdHidesTheText()
 	{
-		Battle(0.5f);
+		Game.Battle(0.5f);
 		GUIText text = Game.Get<GUIText>("Pause Text");
 		Host.Press("Pause");
 		Host.Run(0.2f);
@@ -147,7 +140,7 @@ public class HudAndEffectsTests
 	[Fact]
 	public void CamerasChaseOrbitFaceSnapCullAndTone()
 	{
-		Battle(12);
+		Game.Battle(12);
 		ChaseCamera chase = GlobalControls.mainCamera;
 		Transform player = GlobalControls.player.transform;
 		Transform camera = chase.transform;
@@ -186,7 +179,7 @@ public class HudAndEffectsTests
 	[Fact]
 	public void AmbientEffectsEmitMoveAndHover()
 	{
-		Battle(0.1f);
+		Game.Battle(0.1f);
 		ParticleEmitter nebula = Game.Get<ParticleEmitter>("Nebula");
 		Assert.Equal(125, nebula.particleCount);
 		GameObject leviathan = Host.Find("Leviathan(Clone)");
@@ -221,7 +214,7 @@ public class HudAndEffectsTests
 	[Fact]
 	public void LevelDesignHelpersSpawnLinkDrawAndMeasure()
 	{
-		Battle(0.1f);
+		Game.Battle(0.1f);
 		Assert.Null(Host.Find("Rock Spawn Point"));
 		Assert.True((new Vector3(-80, 0, 250) - Host.Find("Spawned Rock(Clone)").transform.position).magnitude < 0.01f);
 		Assert.True(Host.gizmoLines > 20);

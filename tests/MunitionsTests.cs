@@ -7,49 +7,23 @@ public class MunitionsTests
 {
 	static GameObject s_Interceptor;
 
-	static void Battle()
-	{
-		Game.Load("Battle");
-		Host.Run(0.1f);
-		s_Interceptor = Game.Get<LaunchController>("Launch Bay").m_ShipPrefab;
-		Probe.s_Log.Clear();
-	}
-
 	static GunScheduler Secondary()
 	{
 		return (GunScheduler)s_Interceptor.GetComponentsInChildren(typeof(GunScheduler))[1];
 	}
 
-	static GameObject Spawn(GameObject prefab, Vector3 position, Vector3 forward)
-	{
-		return (GameObject)Object.Instantiate(prefab, position, Quaternion.LookRotation(forward));
-	}
-
-	static GameObject Block(string name, Vector3 position, float strength)
-	{
-		GameObject block = new GameObject(name);
-		block.transform.position = position;
-		((Rigidbody)block.AddComponent(typeof(Rigidbody))).isKinematic = true;
-		((BoxCollider)block.AddComponent(typeof(BoxCollider))).size = new Vector3(4, 4, 4);
-		Destructible destructible = (Destructible)block.AddComponent(typeof(Destructible));
-		destructible.m_MaxStrength = strength;
-		destructible.m_Strength = strength;
-		block.AddComponent(typeof(Probe));
-		return block;
-	}
-
 	[Fact]
 	public void BeamIsCutShortByItsHitAndKeepsItsCreatorsLayer()
 	{
-		Battle();
+		s_Interceptor = Game.Battle(0.1f);
 		GameObject beamPrefab = Game.Get<GunScheduler>("Beam Turret").m_BulletPrefab;
-		GameObject block = Block("Block", new Vector3(3000, 0, 30), 10);
+		GameObject block = Game.Block("Block", new Vector3(3000, 0, 30), 10);
 		GameObject creator = new GameObject("Creator");
 		creator.layer = 5;
-		BeamWeapon beam = Spawn(beamPrefab, new Vector3(3000, 0, 0), Vector3.forward).GetComponent<BeamWeapon>();
+		BeamWeapon beam = Game.Spawn(beamPrefab, new Vector3(3000, 0, 0), Vector3.forward).GetComponent<BeamWeapon>();
 		beam.creator = creator.transform;
 		LineRenderer line = beam.m_LineRenderer;
-		BeamWeapon miss = Spawn(beamPrefab, new Vector3(3000, 0, 0), Vector3.back).GetComponent<BeamWeapon>();
+		BeamWeapon miss = Game.Spawn(beamPrefab, new Vector3(3000, 0, 0), Vector3.back).GetComponent<BeamWeapon>();
 		Host.Run(Host.frameTime);
 		Assert.Equal(25f, line.GetPosition(1).z, 3);
 		Assert.Equal(9.5f, block.GetComponent<Destructible>().strength);
@@ -60,10 +34,10 @@ public class MunitionsTests
 	[Fact]
 	public void MissileHomesOnThePlayerRaisingTheWarningUntilItTimesOut()
 	{
-		Battle();
+		s_Interceptor = Game.Battle(0.1f);
 		GameObject player = GlobalControls.player;
 		GUIText warning = Game.Get<GUIText>("Incoming Missile");
-		GameObject missile = Spawn(Secondary().m_BulletPrefab, player.transform.position + new Vector3(60, 0, 0), new Vector3(1, 0, 0.5f));
+		GameObject missile = Game.Spawn(Secondary().m_BulletPrefab, player.transform.position + new Vector3(60, 0, 0), new Vector3(1, 0, 0.5f));
 		missile.GetComponent<Bullet>().target = player.transform;
 		Assert.True(warning.enabled);
 		float before = Vector3.Angle(missile.transform.forward, player.transform.position - missile.transform.position);
@@ -76,7 +50,7 @@ public class MunitionsTests
 
 	static GameObject Intruder(string name, Vector3 position, Combatant.Faction faction)
 	{
-		GameObject block = Block(name, position, 10);
+		GameObject block = Game.Block(name, position, 10);
 		((Combatant)block.AddComponent(typeof(Combatant))).m_Faction = faction;
 		return block;
 	}
@@ -84,7 +58,7 @@ public class MunitionsTests
 	[Fact]
 	public void ProximityMineDetonatesForOtherFactionsWithFallingDamageAndForce()
 	{
-		Battle();
+		s_Interceptor = Game.Battle(0.1f);
 		Vector3 mine = Host.Find("Mine 0").transform.position;
 		GameObject hostile = Intruder("Hostile", mine + new Vector3(0, 5, 0), Combatant.Faction.Hostile);
 		Host.Run(0.5f);
@@ -92,7 +66,7 @@ public class MunitionsTests
 		Object.Destroy(hostile);
 		GameObject friendly = Intruder("Friendly", mine + new Vector3(5, 0, 0), Combatant.Faction.Friendly);
 		friendly.rigidbody.isKinematic = false;
-		GameObject bystander = Block("Bystander", mine + new Vector3(-15, 0, 0), 10);
+		GameObject bystander = Game.Block("Bystander", mine + new Vector3(-15, 0, 0), 10);
 		Host.Run(0.5f);
 		Assert.Null(Host.Find("Mine 0"));
 		Assert.Equal(new[] { "Friendly OnDamage 2.25" }, Probe.Lines("Friendly OnDamage").ToArray());
@@ -104,9 +78,9 @@ public class MunitionsTests
 	[Fact]
 	public void TargetedMissileDetonatesNearItsTargetAndLeavesItsTrail()
 	{
-		Battle();
+		s_Interceptor = Game.Battle(0.1f);
 		GameObject block = Intruder("Block", new Vector3(3000, 0, 30), Combatant.Faction.Hostile);
-		GameObject missile = Spawn(Secondary().m_BulletPrefab, new Vector3(3000, 0, 0), Vector3.forward);
+		GameObject missile = Game.Spawn(Secondary().m_BulletPrefab, new Vector3(3000, 0, 0), Vector3.forward);
 		Transform trail = null;
 		foreach (Transform child in missile.transform)
 		{
@@ -124,11 +98,11 @@ public class MunitionsTests
 	[Fact]
 	public void TorpedoLocksTheSurfaceAheadAndStrikesItOrTumblesWithoutOne()
 	{
-		Battle();
-		GameObject block = Block("Block", new Vector3(3000, 0, 60), 10);
-		GameObject torpedo = Spawn(Secondary().m_AlternateBulletPrefab, new Vector3(3000, 0, 0), Vector3.forward);
+		s_Interceptor = Game.Battle(0.1f);
+		GameObject block = Game.Block("Block", new Vector3(3000, 0, 60), 10);
+		GameObject torpedo = Game.Spawn(Secondary().m_AlternateBulletPrefab, new Vector3(3000, 0, 0), Vector3.forward);
 		torpedo.GetComponent<Bullet>().creator = new GameObject("Launcher Ship").transform;
-		GameObject stray = Spawn(Secondary().m_AlternateBulletPrefab, new Vector3(3000, 0, -10), Vector3.back);
+		GameObject stray = Game.Spawn(Secondary().m_AlternateBulletPrefab, new Vector3(3000, 0, -10), Vector3.back);
 		Host.Run(Host.frameTime);
 		Assert.Same(block.transform, torpedo.GetComponent<Bullet>().target);
 		Assert.Null(stray.GetComponent<Bullet>().target);
@@ -140,8 +114,8 @@ public class MunitionsTests
 	[Fact]
 	public void DestructibleAndShieldTakeDamageInTurn()
 	{
-		Battle();
-		GameObject block = Block("Block", new Vector3(3000, 0, 0), 3);
+		s_Interceptor = Game.Battle(0.1f);
+		GameObject block = Game.Block("Block", new Vector3(3000, 0, 0), 3);
 		Destructible destructible = block.GetComponent<Destructible>();
 		block.SendMessage("OnDamage", 1f);
 		Assert.Equal(2f, destructible.strength);
@@ -159,7 +133,7 @@ public class MunitionsTests
 		Assert.True(destructible.destroyedByPlayer);
 		Assert.Single(Probe.Lines("Block OnDestroyed"));
 
-		GameObject ship = Spawn(s_Interceptor, new Vector3(3100, 0, 0), Vector3.forward);
+		GameObject ship = Game.Spawn(s_Interceptor, new Vector3(3100, 0, 0), Vector3.forward);
 		ship.AddComponent(typeof(Probe));
 		Shield shield = ship.GetComponent<Shield>();
 		Destructible hull = ship.GetComponent<Destructible>();
@@ -194,8 +168,8 @@ public class MunitionsTests
 	[Fact]
 	public void ExploderLeavesMovingExplosionAndWreckageThatBreaksUp()
 	{
-		Battle();
-		GameObject ship = Spawn(s_Interceptor, new Vector3(3000, 0, 0), Vector3.forward);
+		s_Interceptor = Game.Battle(0.1f);
+		GameObject ship = Game.Spawn(s_Interceptor, new Vector3(3000, 0, 0), Vector3.forward);
 		ship.rigidbody.velocity = new Vector3(0, 0, 10);
 		GlobalControls.mainCamera.target = ship.transform;
 		Host.Run(0.1f);

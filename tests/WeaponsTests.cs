@@ -7,42 +7,14 @@ public class WeaponsTests
 {
 	static GameObject s_Interceptor;
 
-	/// <summary>The Battle scene a moment in, with its enemy interceptor prefab at hand.</summary>
-	static void Battle()
-	{
-		Game.Load("Battle");
-		Host.Run(0.1f);
-		s_Interceptor = Game.Get<LaunchController>("Launch Bay").m_ShipPrefab;
-		Probe.s_Log.Clear();
-	}
-
 	static GunScheduler Gun(GameObject ship, int index)
 	{
 		return (GunScheduler)ship.GetComponentsInChildren(typeof(GunScheduler))[index];
 	}
 
-	static GameObject Spawn(GameObject prefab, Vector3 position, Vector3 forward)
-	{
-		return (GameObject)Object.Instantiate(prefab, position, Quaternion.LookRotation(forward));
-	}
-
-	/// <summary>A still box with a Destructible and a Probe, out of everyone's way.</summary>
-	static GameObject Block(string name, Vector3 position, float strength)
-	{
-		GameObject block = new GameObject(name);
-		block.transform.position = position;
-		((Rigidbody)block.AddComponent(typeof(Rigidbody))).isKinematic = true;
-		((BoxCollider)block.AddComponent(typeof(BoxCollider))).size = new Vector3(4, 4, 4);
-		Destructible destructible = (Destructible)block.AddComponent(typeof(Destructible));
-		destructible.m_MaxStrength = strength;
-		destructible.m_Strength = strength;
-		block.AddComponent(typeof(Probe));
-		return block;
-	}
-
 	static float Speed(float throttle)
 	{
-		GameObject ship = Spawn(s_Interceptor, new Vector3(2000, 0, 0), Vector3.forward);
+		GameObject ship = Game.Spawn(s_Interceptor, new Vector3(2000, 0, 0), Vector3.forward);
 		Object.Destroy(ship.GetComponent(typeof(PilotInterceptor)));
 		Host.Run(Host.frameTime);
 		ship.BroadcastMessage("OnPowerOn");
@@ -58,12 +30,12 @@ public class WeaponsTests
 	[Fact]
 	public void FighterThrustsByThrottleTurnsByYokeAndPowerGovernsPilotAndGuns()
 	{
-		Battle();
+		s_Interceptor = Game.Battle(0.1f);
 		Assert.Equal(10.78f, Speed(1), 2);
 		Assert.Equal(4.9f, Speed(0), 2);
 		Assert.Equal(3.43f, Speed(-1), 2);
 
-		GameObject ship = Spawn(s_Interceptor, new Vector3(2000, 0, 0), Vector3.forward);
+		GameObject ship = Game.Spawn(s_Interceptor, new Vector3(2000, 0, 0), Vector3.forward);
 		Fighter fighter = ship.GetComponent<Fighter>();
 		PilotInterceptor pilot = ship.GetComponent<PilotInterceptor>();
 		Host.Run(0.1f);
@@ -81,7 +53,7 @@ public class WeaponsTests
 		Assert.True(ship.rigidbody.angularVelocity.y > 0.5f);
 		Assert.True(fighter.GunScheduler(0).firing);
 
-		GameObject other = Spawn(s_Interceptor, new Vector3(2100, 0, 0), Vector3.forward);
+		GameObject other = Game.Spawn(s_Interceptor, new Vector3(2100, 0, 0), Vector3.forward);
 		PilotInterceptor otherPilot = other.GetComponent<PilotInterceptor>();
 		Fighter otherFighter = other.GetComponent<Fighter>();
 		other.BroadcastMessage("OnPowerOn");
@@ -98,7 +70,7 @@ public class WeaponsTests
 	[Fact]
 	public void GunSchedulerKeepsDelaysBarrelsMagazineAndBulletSpeed()
 	{
-		Battle();
+		s_Interceptor = Game.Battle(0.1f);
 		GameObject bulletPrefab = Gun(s_Interceptor, 0).m_BulletPrefab;
 		GameObject shooter = new GameObject("Shooter");
 		shooter.transform.position = new Vector3(3000, 0, 0);
@@ -157,9 +129,9 @@ public class WeaponsTests
 	[Fact]
 	public void BulletHitsTheNearestDestructibleBurstsNotifiesPushesAndGoes()
 	{
-		Battle();
+		s_Interceptor = Game.Battle(0.1f);
 		GameObject bulletPrefab = Gun(s_Interceptor, 0).m_BulletPrefab;
-		GameObject target = Block("Block", new Vector3(3000, 0, 20), 3);
+		GameObject target = Game.Block("Block", new Vector3(3000, 0, 20), 3);
 		GameObject part = new GameObject("Plate");
 		part.transform.parent = target.transform;
 		part.transform.localPosition = new Vector3(0, 0, -4);
@@ -169,7 +141,7 @@ public class WeaponsTests
 		shooter.AddComponent(typeof(Probe));
 
 		target.rigidbody.isKinematic = false;
-		GameObject bullet = Spawn(bulletPrefab, new Vector3(3000, 0, 1), Vector3.forward);
+		GameObject bullet = Game.Spawn(bulletPrefab, new Vector3(3000, 0, 1), Vector3.forward);
 		Assert.Single(Host.FindAll("Muzzle Flash(Clone)"));
 		bullet.rigidbody.velocity = new Vector3(0, 0, 60);
 		bullet.GetComponent<Bullet>().creator = shooter.transform;
@@ -189,9 +161,9 @@ public class WeaponsTests
 	[Fact]
 	public void ABulletWithoutCreatorOnlyBursts()
 	{
-		Battle();
-		GameObject target = Block("Block", new Vector3(3000, 0, 10), 3);
-		GameObject bullet = Spawn(Gun(s_Interceptor, 0).m_BulletPrefab, new Vector3(3000, 0, 1), Vector3.forward);
+		s_Interceptor = Game.Battle(0.1f);
+		GameObject target = Game.Block("Block", new Vector3(3000, 0, 10), 3);
+		GameObject bullet = Game.Spawn(Gun(s_Interceptor, 0).m_BulletPrefab, new Vector3(3000, 0, 1), Vector3.forward);
 		bullet.rigidbody.velocity = new Vector3(0, 0, 60);
 		Host.Run(0.5f);
 		Assert.True(bullet == null);
