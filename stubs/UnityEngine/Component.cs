@@ -85,15 +85,11 @@ namespace UnityEngine
 			return routine == null ? null : Engine.StartCoroutine(this, methodName, routine);
 		}
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, null, routine); }
-
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
 
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	/// <summary>A running coroutine as the engine keeps it.</summary>

@@ -298,20 +298,12 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	/// <summary>What OnCollisionEnter and OnCollisionStay receive.</summary>
 	public class Collision
 	{
 		public Collider collider;
-		public Vector3 relativeVelocity;
-
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public class Joint : Component
@@ -320,15 +312,12 @@ namespace UnityEngine
 
 	public struct JointSpring
 	{
-		public float spring;
-		public float damper;
 		public float targetPosition;
 	}
 
 	public class HingeJoint : Joint
 	{
 		public JointSpring spring;
-		public bool useSpring;
 	}
 
 	public static class Physics
@@ -430,12 +419,10 @@ namespace UnityEngine
 			}
 		}
 
-		static Collision Contact(Collider other, Rigidbody mine)
+		static Collision Contact(Collider other)
 		{
 			Collision collision = new Collision();
 			collision.collider = other;
-			Rigidbody theirs = other.attachedRigidbody;
-			collision.relativeVelocity = (theirs != null ? theirs.velocity : Vector3.zero) - (mine != null ? mine.velocity : Vector3.zero);
 			return collision;
 		}
 
@@ -507,8 +494,8 @@ namespace UnityEngine
 				else
 				{
 					string message = stay ? "OnCollisionStay" : "OnCollisionEnter";
-					Tell(a, b, message, Contact(b, a.attachedRigidbody));
-					Tell(b, a, message, Contact(a, b.attachedRigidbody));
+					Tell(a, b, message, Contact(b));
+					Tell(b, a, message, Contact(a));
 				}
 			}
 			foreach (long key in s_Overlapping)

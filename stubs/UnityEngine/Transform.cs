@@ -35,8 +35,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		/// <summary>Setting the parent keeps the world pose.</summary>
 		public Transform parent
@@ -71,8 +69,6 @@ namespace UnityEngine
 		{
 			get { return m_Parent == null ? this : m_Parent.root; }
 		}
-
-		public int childCount { get { return m_Children.Count; } }
 
 		public Vector3 TransformPoint(Vector3 point)
 		{
@@ -112,7 +108,7 @@ namespace UnityEngine
 		public void Translate(Vector3 translation) { position += TransformDirection(translation); }
 
 		/// <summary>Turns about the transform's own axes, in degrees.</summary>
-		public void Rotate(Vector3 eulerAngles) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles); }
+		public void Rotate(Vector3 eulerAngles) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z); }
 
 		public void DetachChildren()
 		{
