@@ -60,7 +60,7 @@ public class PlayerFlightTests
 	}
 
 	[Fact]
-	public void ASubsystemAheadSwitchesTheSecondaryToItsOtherAmmunition()
+	public void ASubsystemAheadSwitchesTheSecondaryAndIsMarkedAsTheObjectiveWhenHit()
 	{
 		Game.Load("Battle");
 		Host.Run(8);
@@ -68,9 +68,13 @@ public class PlayerFlightTests
 		GameObject generator = (GameObject)Object.Instantiate(Host.Find("Shield Generator 1"));
 		generator.transform.position = player.transform.position + player.transform.forward * 40;
 		Host.Hold("Fire2");
+		Host.Hold("Fire1");
 		Host.Run(0.5f);
 		Assert.NotEmpty(Host.FindAll("Torpedo(Clone)"));
 		Assert.Empty(Host.FindAll("Missile(Clone)"));
+		// A hit on a subsystem that can take damage marks it as the objective, not the target.
+		Assert.True(Game.RunUntil(delegate { return GlobalControls.radar.lastHitObjective == generator.transform; }, 2));
+		Assert.Null(GlobalControls.radar.lastHitTarget);
 	}
 
 	static Dictionary<PilotInterceptor, List<PilotInterceptor.Action>> Watch(float seconds)
