@@ -99,6 +99,25 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Each script of the active objects of a hierarchy.</summary>
+		static void EachActiveScript(GameObject go, Action<MonoBehaviour> action)
+		{
+			Each(go, delegate(GameObject g)
+			{
+				if (g.activeInHierarchy)
+				{
+					foreach (Component c in g.m_Components.ToArray())
+					{
+						MonoBehaviour m = c as MonoBehaviour;
+						if (m != null)
+						{
+							action(m);
+						}
+					}
+				}
+			});
+		}
+
 		/// <summary>Awake, then Main, for scripts of an active scene hierarchy not yet awake.</summary>
 		internal static void Awaken(GameObject go)
 		{
@@ -106,21 +125,13 @@ namespace UnityEngine
 			{
 				return;
 			}
-			Each(go, delegate(GameObject g)
+			EachActiveScript(go, delegate(MonoBehaviour m)
 			{
-				if (!g.activeInHierarchy)
+				if (!m.m_Awoken && !m.m_Destroyed)
 				{
-					return;
-				}
-				foreach (Component c in g.m_Components.ToArray())
-				{
-					MonoBehaviour m = c as MonoBehaviour;
-					if (m != null && !m.m_Awoken && !m.m_Destroyed)
-					{
-						m.m_Awoken = true;
-						Messages.Call(m, "Awake", null, false);
-						Messages.Call(m, "Main", null, false);
-					}
+					m.m_Awoken = true;
+					Messages.Call(m, "Awake", null, false);
+					Messages.Call(m, "Main", null, false);
 				}
 			});
 		}
@@ -128,28 +139,13 @@ namespace UnityEngine
 		/// <summary>OnDisable for the enabled scripts of an active hierarchy; its coroutines end.</summary>
 		internal static void Disable(GameObject go)
 		{
-			if (!go.activeInHierarchy)
+			EachActiveScript(go, delegate(MonoBehaviour m)
 			{
-				return;
-			}
-			Each(go, delegate(GameObject g)
-			{
-				if (!g.activeInHierarchy)
+				if (m.m_Enabled && m.m_Awoken)
 				{
-					return;
+					Messages.Call(m, "OnDisable", null, false);
 				}
-				foreach (Component c in g.m_Components.ToArray())
-				{
-					MonoBehaviour m = c as MonoBehaviour;
-					if (m != null)
-					{
-						if (m.m_Enabled && m.m_Awoken)
-						{
-							Messages.Call(m, "OnDisable", null, false);
-						}
-						StopCoroutines(m, null);
-					}
-				}
+				StopCoroutines(m, null);
 			});
 		}
 
