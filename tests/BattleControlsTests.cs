@@ -78,7 +78,8 @@ public class BattleControlsTests
 			Assert.Equal(lines[i - 1].transform.position.y - narrator.m_Spacing, lines[i].transform.position.y, 4);
 		}
 		GameObject dialogue = lines.Find(delegate(GameObject g) { return g.guiText.text.StartsWith("Incoming"); });
-		Assert.Same(narrator.m_FontMaterials[(int)Narrator.Style.Dialogue], dialogue.guiText.material);
+		GameObject service = lines.Find(delegate(GameObject g) { return g.guiText.text.StartsWith("Service"); });
+		Assert.Equal(narrator.m_FontMaterials[(int)Narrator.Style.Dialogue].name, dialogue.guiText.material.name);
 		Assert.Equal(lines.Count, narrator.audio.playCount);
 
 		GameObject oldest = lines[0];
@@ -88,6 +89,9 @@ public class BattleControlsTests
 		Assert.True(lines[lines.Count - 1].transform.position.y > bottom);
 		Host.Run(narrator.m_ScrollDuration);
 		Assert.True(oldest == null);
+		// The next oldest fades alone: a later line of its style stays opaque.
+		Assert.True(Game.RunUntil(delegate { return dialogue.guiText.material.color.a < 1; }, narrator.m_ScrollDuration));
+		Assert.Equal(1, service.guiText.material.color.a);
 	}
 
 	[Fact]

@@ -102,7 +102,7 @@ public class Narrator : MonoBehaviour
 			messageText.text = text;
 		}
 		// The Style value indexes m_FontMaterials, so the array needs an entry for every Style.
-		go.guiText.material = m_FontMaterials[(int)style];
+		go.guiText.material = new Material (m_FontMaterials[(int)style]);
 		m_Messages.Add (new Message (go.transform));
 		audio.Play ();
 		

@@ -163,7 +163,8 @@ namespace UnityEngine
 				Camera main = Camera.main;
 				if (guiText != null && guiText.enabled && (main == null || (main.cullingMask & (1 << go.layer)) != 0))
 				{
-					lines.Add(string.Format("GUIText  {0} \"{1}\" at {2}", go.name, guiText.text, go.transform.position));
+					string alpha = guiText.m_Material != null ? string.Format(CultureInfo.InvariantCulture, " alpha {0:F1}", guiText.m_Material.color.a) : "";
+					lines.Add(string.Format("GUIText  {0} \"{1}\" at {2}{3}", go.name, guiText.text, go.transform.position, alpha));
 				}
 				TextMesh textMesh = go.GetComponent<TextMesh>();
 				Renderer renderer = go.GetComponent<Renderer>();

@@ -155,7 +155,7 @@ namespace UnityEngine
 	public class GUIText : Behaviour
 	{
 		public string text = "";
-		[NonSerialized] Material m_Material;
+		[NonSerialized] internal Material m_Material;
 
 		public Material material
 		{
