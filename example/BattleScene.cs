@@ -120,10 +120,11 @@ public static partial class Scenes
 		return Host.Prefab(wreck);
 	}
 
-	static GameObject Projectile(string name, GameObject burst, GameObject hitBurst, GameObject flash)
+	static GameObject Projectile(string name)
 	{
 		GameObject go = Make(name, Vector3.zero, null);
 		go.tag = "Bullet";
+		go.layer = (int)Layer.IgnoreRaycast;
 		Body(go, 0, 0);
 		Collide<SphereCollider>(go, true).radius = 0.3f;
 		return go;
@@ -131,7 +132,7 @@ public static partial class Scenes
 
 	static GameObject BulletPrefab(GameObject burst, GameObject hitBurst, GameObject flash)
 	{
-		GameObject go = Projectile("Bullet", burst, hitBurst, flash);
+		GameObject go = Projectile("Bullet");
 		Bullet bullet = Add<Bullet>(go);
 		bullet.m_BurstPrefab = burst;
 		bullet.m_HitBurstPrefab = hitBurst;
@@ -141,7 +142,7 @@ public static partial class Scenes
 
 	static GameObject MissilePrefab(GameObject burst, GameObject explosion)
 	{
-		GameObject go = Projectile("Missile", burst, null, null);
+		GameObject go = Projectile("Missile");
 		go.rigidbody.drag = 1;
 		go.rigidbody.angularDrag = 3;
 		MissileChase missile = Add<MissileChase>(go);
@@ -165,7 +166,7 @@ public static partial class Scenes
 
 	static GameObject TorpedoPrefab(GameObject explosion)
 	{
-		GameObject go = Projectile("Torpedo", explosion, null, null);
+		GameObject go = Projectile("Torpedo");
 		go.rigidbody.drag = 0.5f;
 		Torpedo torpedo = Add<Torpedo>(go);
 		torpedo.m_Thrust = 30;

@@ -5,13 +5,13 @@ using Xunit;
 /// <summary>Jobs 12 and 13: the player's flight and targeting, and the squadron's orders.</summary>
 public class PlayerFlightTests
 {
-	/// <summary>A hostile gunship held still ahead of the player's nose.</summary>
+	/// <summary>A hostile gunship held still a little off the player's nose, so the ray to it crosses the gunfire.</summary>
 	static Combatant GunshipAhead(GameObject player, float distance)
 	{
 		GameObject gunship = Host.Find("Gunship 0");
 		gunship.GetComponent<PilotGunship>().enabled = false;
 		gunship.rigidbody.isKinematic = true;
-		gunship.transform.position = player.transform.position + player.transform.forward * distance;
+		gunship.transform.position = player.transform.TransformPoint(new Vector3(2, 0, distance));
 		return Combatant.Get(gunship);
 	}
 
@@ -44,8 +44,15 @@ public class PlayerFlightTests
 		Host.Hold("Fire2");
 		Host.Run(0.3f);
 		Assert.True(fighter.primaryTrigger && fighter.secondaryTrigger);
-		Assert.True(Game.Get<GUIText>("Lock").enabled);
 		Assert.Same(gunship, Combatant.Get(player).attackingTarget);
+		// The player's own bullets ahead do not block the ray that keeps the lock.
+		int locked = 0;
+		for (int i = 0; i < 60; i++)
+		{
+			Host.Run(Host.frameTime);
+			locked += Game.Get<GUIText>("Lock").enabled ? 1 : 0;
+		}
+		Assert.True(locked >= 57);
 		// A whole ship is targeted, so the secondary gun fires its first ammunition, the missile.
 		Assert.NotEmpty(Host.FindAll("Missile(Clone)"));
 		Assert.Empty(Host.FindAll("Torpedo(Clone)"));
