@@ -151,6 +151,11 @@ public class HudAndEffectsTests
 		Vector3 seat = player.position + player.rotation * new Vector3(chase.localOffset.x, chase.localOffset.y, -chase.localOffset.z);
 		Assert.True((camera.position - seat).magnitude < 1.5f);
 		Assert.True(Vector3.Dot(camera.position - player.position, player.forward) > 0);
+		Assert.True(Vector3.Dot(camera.forward, player.forward) < 0);
+		Host.Press("1");
+		Host.Run(2);
+		Assert.True(Vector3.Dot(camera.position - player.position, player.forward) < 0);
+		Assert.True(Vector3.Dot(camera.forward, player.forward) > 0);
 
 		CameraOrbit orbit = Game.Get<CameraOrbit>("Orbit Camera");
 		Host.Axis("Mouse X", 1);

@@ -117,9 +117,9 @@ public class ChaseCamera : MonoBehaviour
 			camera.transform.position += difference * m_NormalisationFactor;
 			
 			if (m_UseTargetUpVector)
-				camera.transform.rotation = Quaternion.LookRotation(camera.transform.rotation * Vector3.back, m_Target.rotation * Vector3.up);
+				camera.transform.rotation = Quaternion.LookRotation(camera.transform.rotation * Vector3.forward, m_Target.rotation * Vector3.up);
 			else
-				camera.transform.rotation = Quaternion.LookRotation(camera.transform.rotation * Vector3.back, camera.transform.rotation * Vector3.up);
+				camera.transform.rotation = Quaternion.LookRotation(camera.transform.rotation * Vector3.forward, camera.transform.rotation * Vector3.up);
 		}
 	}
 
