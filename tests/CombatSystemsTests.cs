@@ -190,6 +190,11 @@ public class CombatSystemsTests
 		Game.Battle(6);
 		ScoreKeeper score = GlobalControls.scoreKeeper;
 		Assert.Equal(1, score.leviathans);
+		// The board counts the squadron and the carrier with its frigates before any loss.
+		Assert.Equal("4", Game.Get<GUIText>("Score Squadron").text);
+		Assert.Equal("4", Game.Get<GUIText>("Score Strike Fleet").text);
+		Host.FindAll("Fighter(Clone)")[0].BroadcastMessage("OnDestroyed", null);
+		Assert.Equal("3", Game.Get<GUIText>("Score Squadron").text);
 		Host.Find("Leviathan(Clone)").BroadcastMessage("OnDestroyed", null);
 		Host.Run(1.1f);
 		Assert.Equal(0, score.leviathans);

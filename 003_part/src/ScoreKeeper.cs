@@ -69,6 +69,8 @@ public class ScoreKeeper : MonoBehaviour
             m_HostileShips += combatant.targetType;
             break;
 		}
+		
+		UpdateScoreboard();
 	}
 	
 	public void RemoveCombatant(Combatant combatant)
