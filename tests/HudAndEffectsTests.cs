@@ -135,6 +135,16 @@ public class HudAndEffectsTests
 		Host.Run(0.2f);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.False(text.enabled);
+
+		// Escape while paused: the Title runs and its menu loads the Battle again.
+		Host.Press("escape");
+		Host.Run(0.2f);
+		Assert.Equal("Title", Application.loadedLevelName);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(AudioListener.pause);
+		Host.Press("return");
+		Host.Run(1);
+		Assert.Equal("Battle", Application.loadedLevelName);
 	}
 
 	[Fact]

@@ -44,4 +44,13 @@ public class PauseController : MonoBehaviour
 			}
 		}
 	}
+
+	/// <summary>
+	/// Leaving the scene paused must not leave the next one frozen.
+	/// </summary>
+	void OnDisable ()
+	{
+		Time.timeScale = 1;
+		AudioListener.pause = false;
+	}
 }
