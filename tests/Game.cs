@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using Xunit;
+
+// One engine stand-in, one scene at a time: the tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Loads the example's scenes through the host and reads what the game said.</summary>
 static class Game

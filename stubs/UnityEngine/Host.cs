@@ -48,9 +48,6 @@ namespace UnityEngine
 			Engine.Load(Engine.s_Levels[level]);
 		}
 
-		/// <summary>Builds a scene now, as Load does, from a builder that is not registered.</summary>
-		public static void Load(Action builder) { Engine.Load(builder); }
-
 		/// <summary>The length of one frame in seconds.</summary>
 		public const float frameTime = Engine.kFrameTime;
 
