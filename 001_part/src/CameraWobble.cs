@@ -9,7 +9,7 @@ public class CameraWobble : MonoBehaviour
 {
 	public Matrix4x4 originalProjection;
 	
-	public void Main() {
+	public void Awake() {
 		originalProjection = camera.projectionMatrix;
 	}
 	
