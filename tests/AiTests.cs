@@ -58,6 +58,9 @@ public class AiTests
 		ship.SendMessage("OnBulletHit", ShotBy(shooter));
 		Assert.Same(shooter, pilot.m_Target);
 		Assert.Equal(PilotInterceptor.Action.Flank, pilot.action);
+		// The flank point lies by the shooter, well behind; the flank goes on towards it.
+		Host.Run(0.5f);
+		Assert.Equal(PilotInterceptor.Action.Flank, pilot.action);
 		ship.SendMessage("OnCollisionEnter", null);
 		Assert.Equal(PilotInterceptor.Action.Retreat, pilot.action);
 		ship.SendMessage("OnOrderToReturn");
@@ -118,6 +121,20 @@ public class AiTests
 		pilot.SendMessage("OnBulletHit", ShotBy(Combatant.Get(Host.Find("Gunship 1"))));
 		Assert.Same(shooter, pilot.m_Target);
 
+		// In open space, the flank point lies 50 units off the shooter across the heading, and
+		// Flank lasts until the ship has come up to it.
+		pilot.transform.position = new Vector3(6000, 0, 0);
+		pilot.transform.rotation = Quaternion.identity;
+		pilot.rigidbody.velocity = Vector3.zero;
+		pilot.m_Target = Game.Target("Far", new Vector3(6100, 0, 200), Combatant.Faction.Friendly, "fighter");
+		pilot.action = PilotGunship.Action.Advance;
+		Host.Run(Host.frameTime);
+		pilot.SendMessage("OnBulletHit", ShotBy(Game.Target("Flanked", new Vector3(6050, 0, 20), Combatant.Faction.Friendly, "fighter")));
+		Host.Run(1);
+		Assert.Equal(PilotGunship.Action.Flank, pilot.action);
+		Assert.True(Game.RunUntil(delegate { return pilot.action == PilotGunship.Action.Advance; }, 10));
+		Assert.True((pilot.transform.position - new Vector3(6000, 0, 18)).magnitude < 4);
+
 		GameObject waypoint = new GameObject("Gunship Waypoint");
 		waypoint.transform.position = pilot.transform.position + pilot.transform.forward * 100;
 		pilot.waypoint = (Waypoint)waypoint.AddComponent(typeof(Waypoint));
@@ -153,6 +170,20 @@ public class AiTests
 		List<GameObject> launched = Host.FindAll("Interceptor(Clone)");
 		Assert.Equal(2, launched.Count);
 		Assert.Equal(4, controller.m_ShipsRemaining);
+
+		// Offstage the bay launches no wave, however near the player; back onstage it does.
+		controller.SendMessage("OnMoveOffstage");
+		foreach (GameObject ship in launched)
+		{
+			ship.BroadcastMessage("OnDestroyed", null);
+		}
+		controller.transform.root.position = GlobalControls.player.transform.position + new Vector3(0, 0, 250);
+		Host.Run(controller.m_ThoughtDelay + controller.m_LaunchDelay * 2);
+		Assert.Equal(4, controller.m_ShipsRemaining);
+		controller.SendMessage("OnMoveOnstage");
+		controller.transform.root.position = GlobalControls.player.transform.position + new Vector3(0, 0, 250);
+		Host.Run(controller.m_ThoughtDelay + controller.m_LaunchDelay * 2);
+		Assert.Equal(2, controller.m_ShipsRemaining);
 
 		Launcher launcher = Game.Get<Launcher>("Launcher 0");
 		launcher.m_RelaunchAutomatically = true;

@@ -99,6 +99,17 @@ public class CombatSystemsTests
 		Combatant.Get(turretObject).attackingTarget = Game.Target("Behind", hull.position - new Vector3(0, 0, 100), Combatant.Faction.Friendly, "fighter");
 		Host.Run(Host.frameTime);
 		Assert.Equal(Quaternion.identity.w, mount.transform.localRotation.w, 4);
+
+		// The guns stop when the aim leaves the off angle, and when the target is gone.
+		ahead.transform.position = hull.position + new Vector3(100, 0, 0);
+		Host.Run(0.3f);
+		Assert.False(gun.firing);
+		ahead.transform.position = hull.position + new Vector3(2, 0, 100);
+		Host.Run(0.3f);
+		Assert.True(gun.firing);
+		Object.Destroy(ahead.gameObject);
+		Host.Run(0.3f);
+		Assert.False(gun.firing);
 	}
 
 	[Fact]
@@ -162,6 +173,8 @@ public class CombatSystemsTests
 		Kill("Reactor Core 1");
 		Assert.NotNull(Host.Find("Reactor Core 1"));
 
+		// With both generators set to take their peers along, each goes once.
+		Host.Find("Shield Generator 1").GetComponent<Subsystem>().m_DestroyPeersWhenDestroyed = true;
 		Kill("Shield Generator 2");
 		Host.Run(0.1f);
 		Assert.Null(Host.Find("Shield Generator 1"));

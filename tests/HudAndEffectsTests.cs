@@ -177,6 +177,10 @@ public class HudAndEffectsTests
 		Transform marker = Host.Find("Marker").transform;
 		Assert.True(Vector3.Angle(marker.forward, -camera.forward) < 1);
 		Assert.Equal(new Vector3(0.8f * 4 / 3f, -0.8f, 0), Host.Find("Radar Frame").transform.localPosition);
+		SnapToViewportEdge snap = Game.Get<SnapToViewportEdge>("Radar Frame");
+		snap.m_SnapHorizontal = SnapToViewportEdge.SnapHorizontal.None;
+		Host.ContextMenu(snap, "Snap");
+		Assert.Equal(new Vector3(0.8f * 4 / 3f, -0.8f, 0), snap.transform.localPosition);
 
 		Renderer small = Host.Find("Debris 0").renderer;
 		small.transform.position = camera.position + new Vector3(1000, 0, 0);

@@ -67,10 +67,19 @@ public class MunitionsTests
 		GameObject friendly = Intruder("Friendly", mine + new Vector3(5, 0, 0), Combatant.Faction.Friendly);
 		friendly.rigidbody.isKinematic = false;
 		GameObject bystander = Game.Block("Bystander", mine + new Vector3(-15, 0, 0), 10);
+		// Pieces without a rigidbody are each hit, not only the first of them.
+		foreach (string rock in new[] { "Rock A", "Rock B" })
+		{
+			GameObject piece = new GameObject(rock);
+			piece.transform.position = mine + new Vector3(0, 0, rock == "Rock A" ? 10 : -10);
+			piece.AddComponent(typeof(BoxCollider));
+			piece.AddComponent(typeof(Probe));
+		}
 		Host.Run(0.5f);
 		Assert.Null(Host.Find("Mine 0"));
 		Assert.Equal(new[] { "Friendly OnDamage 2.25" }, Probe.Lines("Friendly OnDamage").ToArray());
 		Assert.Equal(new[] { "Bystander OnDamage 0.75" }, Probe.Lines("Bystander OnDamage").ToArray());
+		Assert.Equal(new[] { "Rock A OnDamage 1.50", "Rock B OnDamage 1.50" }, Probe.Lines("Rock").ToArray());
 		Assert.True(friendly.rigidbody.velocity.x > 0);
 		Assert.Single(Host.FindAll("Explosion(Clone)"));
 	}
@@ -147,12 +156,20 @@ public class MunitionsTests
 		ship.SendMessage("OnBulletHit", shot);
 		Assert.False(shield.isActive);
 		Assert.Single(Host.FindAll("Shield Burst(Clone)"));
+		// A piece resting against the ship while its shield is down neither holds off the restart
+		// nor bursts the shield again.
+		GameObject contact = new GameObject("Contact");
+		contact.transform.position = ship.transform.position;
+		contact.transform.parent = ship.transform;
+		((Rigidbody)contact.AddComponent(typeof(Rigidbody))).isKinematic = true;
+		contact.AddComponent(typeof(BoxCollider));
 		Host.Run(0.1f);
 		ship.SendMessage("OnBulletHit", shot);
 		Assert.Equal(hull.maxStrength - 1.5f, hull.strength);
 		Host.Run(shield.m_RestartDelay + 0.1f);
 		Assert.NotEmpty(Probe.Lines("Interceptor(Clone) OnShieldRestart"));
 		Assert.True(shield.isActive);
+		Assert.Single(Host.FindAll("Shield Burst(Clone)"));
 		float charged = shield.strength;
 		Host.Run(1);
 		Assert.Equal(charged + shield.m_RechargeRate, shield.strength, 2);
@@ -201,5 +218,17 @@ public class MunitionsTests
 		Assert.NotEqual(turned.x, hull.rotation.x);
 		Assert.True(Game.RunUntil(delegate { return hull == null; }, 7));
 		Assert.True(hullEmitter.emit);
+
+		// A piece without a rigidbody, whose wreckage has no Wreckage, still explodes, and the
+		// camera follows its wreckage.
+		GameObject piece = new GameObject("Piece");
+		Exploder exploder = (Exploder)piece.AddComponent(typeof(Exploder));
+		exploder.m_ExplosionPrefab = s_Interceptor.GetComponent<Exploder>().m_ExplosionPrefab;
+		exploder.m_WreckagePrefab = Host.Prefab(new GameObject("Rubble"));
+		GlobalControls.mainCamera.target = piece.transform;
+		piece.SendMessage("OnDestroyed");
+		Host.Run(Host.frameTime);
+		Assert.True(piece == null);
+		Assert.Same(Host.Find("Rubble(Clone)").transform, GlobalControls.mainCamera.target);
 	}
 }

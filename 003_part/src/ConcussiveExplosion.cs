@@ -24,7 +24,7 @@ public class ConcussiveExplosion : MonoBehaviour
 			float dist = relPosition.magnitude;
 			
 			// Skip if too far and if the collider is part of the exploding device
-			if (dist < m_Radius && collider.transform.root.tag != "Bullet" && !hitItems.Contains(collider.rigidbody))
+			if (dist < m_Radius && collider.transform.root.tag != "Bullet" && (!collider.rigidbody || !hitItems.Contains(collider.rigidbody)))
 			{
 				hitItems.Add(collider.rigidbody);
 				

@@ -41,7 +41,7 @@ public class Exploder : MonoBehaviour
 			GameObject explosion = (GameObject) Instantiate(m_ExplosionPrefab, transform.position, transform.rotation);
 			Mover mover = explosion.GetComponent(typeof(Mover)) as Mover;
 			
-			if (mover)
+			if (mover && rigidbody)
 			{
 				// The velocity is scaled to distance per physics step, presumably the unit Mover
 				// expects.
@@ -71,7 +71,7 @@ public class Exploder : MonoBehaviour
 			// If the camera was looking at this object then switch to the wreckage
 			if (GlobalControls.mainCamera.target == transform)
 			{
-				GlobalControls.mainCamera.target = script.principlePart;
+				GlobalControls.mainCamera.target = script ? script.principlePart : wreckage.transform;
 				GlobalControls.mainCamera.useTargetUpVector = false;
 			}
 		}

@@ -44,7 +44,12 @@ public class Frigate : MonoBehaviour {
 		}
 		// Each overlapping zone adds its own 300-unit push, so overlapping two zones doubles the
 		// escape force.
-		foreach (Collider navigationZone in m_OverlappingNavigationZones) {
+		foreach (Collider navigationZone in m_OverlappingNavigationZones.ToArray()) {
+			// A zone destroyed while overlapping sends no exit, so it is dropped here.
+			if (!navigationZone) {
+				m_OverlappingNavigationZones.Remove(navigationZone);
+				continue;
+			}
 			Vector3 escapeVector = Navigation.GetEscapeVectorForNavigationZone(transform.position, navigationZone);
 			rigidbody.AddForce(escapeVector.normalized * 300);			
 		}

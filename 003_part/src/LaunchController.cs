@@ -32,7 +32,8 @@ public class LaunchController : MonoBehaviour {
 		while (true) {
 			yield return new WaitForSeconds(m_ThoughtDelay);
 			// m_ShipsInAction counts only ships from this controller, and ShipLost lowers it.
-			if (m_ShipsRemaining > 0 && m_ShipsInAction <= 1) {
+			// Offstage the controller is disabled and launches nothing until it is back.
+			if (enabled && m_ShipsRemaining > 0 && m_ShipsInAction <= 1) {
 				GameObject player = GlobalControls.player;
 				if (player != null) {
 					if ((transform.position - player.transform.position).magnitude < 300) {

@@ -152,7 +152,8 @@ public class PilotGunship : Pilot
 					// gives a direction at right angles to the heading, 50 units from the target.
 					Vector3 k = Vector3.Cross(leadDirection, vectorToTacticalPoint);
 					Vector3 j = Vector3.Cross(leadDirection, k);
-					m_TacticalPoint = m_Target.transform.position + j * 50.0f;
+					m_TacticalPoint = m_Target.transform.position + j.normalized * 50.0f;
+					m_ChosenVector = (m_TacticalPoint - transform.position).normalized;
 				}
 				
 				fighter.throttle = 0.0f;
@@ -315,7 +316,7 @@ public class PilotGunship : Pilot
 		
 		// Recomputed from the point in effect when the switch happens, so callers must set
 		// m_TacticalPoint first; the new action keeps measuring progress against this fixed
-		// direction.
+		// direction, except Launching and Flank, which take the direction to the point they set.
 		m_ChosenVector = (m_TacticalPoint - transform.position).normalized;
 	}
 	

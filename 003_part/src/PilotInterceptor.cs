@@ -295,6 +295,7 @@ public class PilotInterceptor : Pilot {
 					b *= Random.Range(3.0f, 8.0f) * (Random.value > 0.5f ? 1.0f : -1.0f);
 					
 					m_TacticalPoint = m_Target.transform.position + a + b;
+					m_ChosenVector = (m_TacticalPoint - transform.position).normalized;
 				}; 
 				
 				fighter.throttle = 0;
@@ -498,7 +499,7 @@ public class PilotInterceptor : Pilot {
 	/// <summary>
 	/// Records the direction to the current tactical point and raises m_NewAction. The point may be
 	/// replaced on the new action's first pass, so later plane tests use this direction from the
-	/// old point.
+	/// old point; Flank takes the direction to its new point.
 	/// </summary>
 	private void NewAction(Action newAction) {
 		m_Action = newAction;

@@ -98,13 +98,15 @@ public class Shield : MonoBehaviour
 	//
 	void ShieldHit( float damage )
 	{
+		// a broken shield takes no hits, so its restart delay runs from the break
+		if (!isActive)
+			return;
 		// cause the shield to radiate sparks
 		m_Shield.emit = true;
 		m_RemainingFlashDelay = m_ShieldFlashDelay;
 		// reduce shield strength
 		m_Strength -= damage;
-		// A hit while broken, even of zero damage, also lands here and restarts the delay. Damage
-		// beyond the remaining strength is discarded.
+		// Damage beyond the remaining strength is discarded.
 		if (m_Strength <= 0)
 		{
 			m_Shield.emit = false;

@@ -53,7 +53,8 @@ public class SnapToViewportEdge : MonoBehaviour
 			break;
 		default:
 			// None keeps the current local coordinate on that axis.
-			x = transform.localPosition.x;
+			// x is taken without the aspect, which is applied below.
+			x = transform.localPosition.x / m_Camera.aspect;
 			break;
 		}
 

@@ -11,6 +11,7 @@ public class Subsystem : MonoBehaviour
 	Destructible m_Destructible;
 	Leviathan m_Leviathan;
 	ObjectiveGroup m_Group;
+	bool m_WasDestroyed;
 	
 	/// <summary>
 	/// Registry of every started subsystem; created on first Start and cleared on quit, so it is
@@ -73,7 +74,10 @@ public class Subsystem : MonoBehaviour
 	void OnDestroyed()
 	{
 		// Peers receive OnDestroyed too; if they also destroy peers, each broadcasts to the others
-		// in turn.
+		// in turn, and this guard lets each subsystem go only once.
+		if (m_WasDestroyed)
+			return;
+		m_WasDestroyed = true;
 		if (m_DestroyPeersWhenDestroyed && transform.parent != null)
 			foreach (Transform peer in transform.parent)
 				if (peer != transform)

@@ -56,13 +56,17 @@ public class TurretJointController : MonoBehaviour
                         SetJointPositions(elevation, bearing);
                         
                         if (Vector3.AngleBetween(transform.rotation * Vector3.forward, dirWS) < m_MaximumOffAngle) {
-                            // Firing is switched on here and only switched off when the target
-                            // goes out of range or threat is disabled.
+                            // Firing is switched on here and switched off when the aim leaves the
+                            // off angle, the target goes out of range or is lost, or threat is disabled.
                             m_Guns.firing = true;
+                        } else {
+                            m_Guns.firing = false;
                         }
                     } else {
                         m_Guns.firing = false;
                     }
+                } else {
+                    m_Guns.firing = false;
                 }
             } else {
                 m_Guns.firing = false;
