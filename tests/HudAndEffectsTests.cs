@@ -24,7 +24,7 @@ public class HudAndEffectsTests
 		GameObject block = Block(player.transform.position + player.transform.forward * 40);
 		Host.Run(0.1f);
 		Assert.Equal("B", reticle.text);
-		Vector3 expected = GlobalControls.mainCamera.camera.WorldToViewportPoint(block.transform.position - player.transform.forward * 4) - new Vector3(0.5f, 0.5f, 0);
+		Vector3 expected = GlobalControls.mainCamera.camera.WorldToViewportPoint(block.transform.position - player.transform.forward * 2) - new Vector3(0.5f, 0.5f, 0);
 		Assert.True((reticle.transform.position - expected).magnitude < 0.01f);
 		block.transform.position += player.transform.forward * 60;
 		Host.Run(0.1f);

@@ -25,7 +25,7 @@ public class MunitionsTests
 		LineRenderer line = beam.m_LineRenderer;
 		BeamWeapon miss = Game.Spawn(beamPrefab, new Vector3(3000, 0, 0), Vector3.back).GetComponent<BeamWeapon>();
 		Host.Run(Host.frameTime);
-		Assert.Equal(25f, line.GetPosition(1).z, 3);
+		Assert.Equal(28f, line.GetPosition(1).z, 3);
 		Assert.Equal(9.5f, block.GetComponent<Destructible>().strength);
 		Assert.Equal(5, creator.layer);
 		Assert.Equal(150f, miss.m_LineRenderer.GetPosition(1).z);

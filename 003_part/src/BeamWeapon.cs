@@ -35,7 +35,7 @@ public class BeamWeapon : Bullet
 		if (Physics.Raycast(transform.position + forward*m_NearCutOff, forward, out hit, m_Length - m_NearCutOff, ~((1<<1) | (1<<2)))) {
 			m_BurstOffset = transform.InverseTransformPoint(hit.point);
 			BulletEffects(hit.collider);
-			length = hit.distance;
+			length = m_NearCutOff + hit.distance;
 		}
 		m_LineRenderer.SetPosition(1, new Vector3(0, 0, length));
 		

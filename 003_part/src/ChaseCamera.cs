@@ -90,7 +90,7 @@ public class ChaseCamera : MonoBehaviour
 	{
 		if (m_Target) {
 			// Aiming first fixes the view direction. The rotation below keeps it but takes the
-			// target's up, so the camera rolls with the target.
+			// target's up, so the camera rolls with the target, unless m_UseTargetUpVector is off.
 			camera.transform.LookAt(m_Target.position + m_Target.rotation * m_TargetOffset);
 			
 			Vector3 targetLocalOffset = m_Target.rotation*m_LocalOffset;
@@ -100,7 +100,8 @@ public class ChaseCamera : MonoBehaviour
 			// units remain after one step.
 			camera.transform.position += difference * m_NormalisationFactor;
 			
-			camera.transform.rotation = Quaternion.LookRotation(camera.transform.rotation * Vector3.forward, m_Target.rotation * Vector3.up);
+			if (m_UseTargetUpVector)
+				camera.transform.rotation = Quaternion.LookRotation(camera.transform.rotation * Vector3.forward, m_Target.rotation * Vector3.up);
 		}
 	}
 	

@@ -25,7 +25,7 @@ public sealed class Combatant : MonoBehaviour
 	public int m_DebugAIStateIndex = 0;
 
 	// Use this to determine how long the object has been going for.
-	private float m_Lifetime = Time.time;
+	private float m_Lifetime;
 
 	public enum Faction
 	{
@@ -181,6 +181,7 @@ public sealed class Combatant : MonoBehaviour
 
 	void Start()
 	{
+		m_Lifetime = Time.time;
 		// The scorekeeper registration in Start is paired with removal in OnDestroyed.
 		GlobalControls.scoreKeeper.AddCombatant(this);
 	}

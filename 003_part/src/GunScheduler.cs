@@ -146,8 +146,8 @@ public class GunScheduler : MonoBehaviour {
 		}
 		if (Time.time - m_LastReloadTime > m_ReloadDelay) {
 			if (m_RoundsLoaded < m_MagazineSize) {
-				// Adding m_ReloadSize can overshoot m_MagazineSize when it is larger than 1.
-				m_RoundsLoaded += m_ReloadSize;
+				// A reload of m_ReloadSize stops at m_MagazineSize, so a larger one never overfills.
+				m_RoundsLoaded = Mathf.Min(m_RoundsLoaded + m_ReloadSize, m_MagazineSize);
 			}
 			m_LastReloadTime = Time.time;
 		}

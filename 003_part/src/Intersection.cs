@@ -33,9 +33,9 @@ public class Intersection : UnityEngine.MonoBehaviour
 		// avoiding cancellation between near-equal values. For A=1, B=-6, C=5: D=16, Q=(6+4)/2=5,
 		// t1=5/1=5, t2=5/5=1.
 		if (B < 0.0F) {
-			Q = (-B - DSqrRoot) / 2.0F;
-		} else {
 			Q = (-B + DSqrRoot) / 2.0F;
+		} else {
+			Q = (-B - DSqrRoot) / 2.0F;
 		}
 		float t1 = Q / A;
 		// The second root comes from the product of roots C/A, which equals Q/A times C/Q.

@@ -83,7 +83,7 @@ public class MenuItem : MonoBehaviour
 			transform.position = homePoint - Vector3.right * Mathf.Sin (time);
 			yield return 0;
 		}
-		while (time >= 0.25f);
+		while (time > 0);
 		
 		transform.position = homePoint;
 		// The action is sent only after the animation ends and the position is restored.

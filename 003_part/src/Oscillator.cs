@@ -15,8 +15,8 @@ public class Oscillator : MonoBehaviour
 	void FixedUpdate ()
 	{
 		// Sin maps to 0..1, sweeping between the start and start plus m_SlideVector; the period is
-		// π seconds, and m_Frequency plays no part.
-		transform.localPosition = Vector3.Lerp (m_OriginalPosition, m_OriginalPosition + m_SlideVector, Mathf.Sin ((Time.time - m_StartTime) * 2) * 0.5f + 0.5f);
+		// π seconds at the default m_Frequency of 1, and shorter as m_Frequency grows.
+		transform.localPosition = Vector3.Lerp (m_OriginalPosition, m_OriginalPosition + m_SlideVector, Mathf.Sin ((Time.time - m_StartTime) * 2 * m_Frequency) * 0.5f + 0.5f);
 	}
 	
 	void OnDrawGizmosSelected ()

@@ -52,9 +52,9 @@ public class TargetingReticle : MonoBehaviour
 				RaycastHit hit;
 				// The ray starts m_NearCutOff ahead so the player's own colliders are skipped.
 				bool hasHit = Physics.Raycast(origin + forward * m_NearCutOff, forward, out hit, 80.0f, m_LayerMask.value);
-				if (hasHit && (hit.distance < distance))
+				if (hasHit && (m_NearCutOff + hit.distance < distance))
 				{
-					distance = hit.distance;
+					distance = m_NearCutOff + hit.distance;
 				}
 				if (distance > 80.0f)
 				{

@@ -13,7 +13,7 @@ public class VelocityTracker : UnityEngine.MonoBehaviour
 	
 	/// The position of this object during the previous physics frame.
 	private UnityEngine.Vector3 m_PreviousPosition;
-	/// The difference between the previous position and the current position.
+	/// The change from the previous position to the current position.
 	private UnityEngine.Vector3 m_PositionDelta;
 	
 	/// Register with this GameObject's Combatant component
@@ -25,6 +25,7 @@ public class VelocityTracker : UnityEngine.MonoBehaviour
 		if (combatant) {
 			combatant.velocityTracker = this;
 		}
+		m_PreviousPosition = transform.position;
 	}
 	
 	/// Calculate the position difference over the last physics frame.
@@ -32,7 +33,7 @@ public class VelocityTracker : UnityEngine.MonoBehaviour
 	{
 		// This is a displacement per fixed step, not per second, since it is never divided by the
 		// step time.
-		m_PositionDelta = m_PreviousPosition - transform.position;
+		m_PositionDelta = transform.position - m_PreviousPosition;
 		m_PreviousPosition = transform.position;
 	}
 }
