@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 20 to 25: interceptor and gunship AI, the wanderer, enemy launches, fleet arrival and frigates.</summary>
+/// <summary>Interceptor and gunship AI, the wanderer, enemy launches, fleet arrival and frigates.</summary>
 public class AiTests
 {
 	static GameObject s_Interceptor;

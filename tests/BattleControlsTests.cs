@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 8 to 13: hotkeys, narrator, carrier launch, the player's squadron, flight and orders.</summary>
+/// <summary>Hotkeys, narrator, carrier launch, the player's squadron, flight and orders.</summary>
 public class BattleControlsTests
 {
 	static void Tap(string key)

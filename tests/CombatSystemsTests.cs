@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 26 to 31: turrets, the leviathan's arrival, objectives, scoring, targeting and radar.</summary>
+/// <summary>Turrets, the leviathan's arrival, objectives, scoring, targeting and radar.</summary>
 public class CombatSystemsTests
 {
 	static T Part<T>(string name, Vector3 position, Transform parent) where T : Component

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 32 to 38: reticle, status overlay, wingman status, pause, cameras, ambient effects and level-design helpers.</summary>
+/// <summary>Reticle, status overlay, wingman status, pause, cameras, ambient effects and level-design helpers.</summary>
 public class HudAndEffectsTests
 {
 	static GameObject Block(Vector3 position)

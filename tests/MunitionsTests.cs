@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 17 to 19: special munitions, damage, explosions and wreckage.</summary>
+/// <summary>Special munitions, damage, explosions and wreckage.</summary>
 public class MunitionsTests
 {
 	static GameObject s_Interceptor;

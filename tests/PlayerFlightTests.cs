@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 12 and 13: the player's flight and targeting, and the squadron's orders.</summary>
+/// <summary>The player's flight and targeting, and the squadron's orders.</summary>
 public class PlayerFlightTests
 {
 	/// <summary>A hostile gunship held still a little off the player's nose, so the ray to it crosses the gunfire.</summary>

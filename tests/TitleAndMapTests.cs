@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 7: the Title and Map scenes.</summary>
+/// <summary>The Title and Map scenes.</summary>
 public class TitleAndMapTests
 {
 	static float Alpha(string item)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 14 to 19: the fighter, guns, bullets, special munitions, damage and explosions.</summary>
+/// <summary>The fighter, guns, bullets, special munitions, damage and explosions.</summary>
 public class WeaponsTests
 {
 	static GameObject s_Interceptor;
