@@ -21,10 +21,6 @@ public class Map : MonoBehaviour
 	
 	private bool m_CursorMoved;
 	
-	public Map()
-	{
-	}
-	
 	public ArrayList cells
 	{
 		get
@@ -39,74 +35,52 @@ public class Map : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		MapCell item;
-		IEnumerator enumerator = base.transform.GetEnumerator();
-		try
+		foreach (Transform child in base.transform)
 		{
-			while (enumerator.MoveNext())
-			{
-				Transform transform;
-				transform = (Transform)enumerator.Current;
-				item = (transform.GetComponent(typeof(MapCell)) as MapCell);
-				this.m_Cells.Add(item);
-			}
+			this.m_Cells.Add(child.GetComponent(typeof(MapCell)) as MapCell);
 		}
-		finally
-		{
-			IDisposable disposable;
-			disposable = (enumerator as IDisposable);
-			if (disposable != null)
-			{
-				disposable.Dispose();
-			}
-		}
-		GameObject gameObject;
 		// Spawns the cursor on the starting cell; the prefab must hold a MapCursor or Update fails
 		// on a null cursor.
-		gameObject = (GameObject)UnityEngine.Object.Instantiate(this.m_MapCursorPrefab, this.Cell(this.m_CursorX, this.m_CursorY).transform.position, this.Cell(this.m_CursorX, this.m_CursorY).transform.rotation);
-		this.m_MapCursor = (gameObject.GetComponent(typeof(MapCursor)) as MapCursor);
+		GameObject cursor = (GameObject)Instantiate(this.m_MapCursorPrefab, this.Cell(this.m_CursorX, this.m_CursorY).transform.position, this.Cell(this.m_CursorX, this.m_CursorY).transform.rotation);
+		this.m_MapCursor = (cursor.GetComponent(typeof(MapCursor)) as MapCursor);
 	}
 	
 	private void Update()
 	{
-		float num;
-		num = Input.GetAxis("Yaw") + Input.GetAxis("Roll");
-		float num2;
-		num2 = Input.GetAxis("Pitch") + Input.GetAxis("Speed");
-		bool flag;
+		float horizontal = Input.GetAxis("Yaw") + Input.GetAxis("Roll");
+		float vertical = Input.GetAxis("Pitch") + Input.GetAxis("Speed");
 		// Sticks within 0.1 of rest count as idle, so drift does not move the cursor.
-		flag = Mathf.Abs(num) > 0.1f || Mathf.Abs(num2) > 0.1f;
+		bool pushed = Mathf.Abs(horizontal) > 0.1f || Mathf.Abs(vertical) > 0.1f;
 		// One step per push: the stick must return to rest before the cursor can move again.
-		if (this.m_CursorMoved && !flag)
+		if (this.m_CursorMoved && !pushed)
 		{
 			this.m_CursorMoved = false;
 		}
-		if (flag && !this.m_CursorMoved)
+		if (pushed && !this.m_CursorMoved)
 		{
-			MapCell mapCell;
-			mapCell = this.Cell(this.m_CursorX, this.m_CursorY);
+			MapCell mapCell = this.Cell(this.m_CursorX, this.m_CursorY);
 			// A horizontal and a vertical step can both happen in one push, giving a diagonal move
 			// through two route checks made on the starting cell.
-			if (num < -0.1f)
+			if (horizontal < -0.1f)
 			{
 				if (mapCell.m_Left != null && mapCell.m_RouteLeft)
 				{
 					this.m_CursorX = this.m_CursorX - 1;
 				}
 			}
-			else if (num > 0.1f && mapCell.m_Right != null && mapCell.m_RouteRight)
+			else if (horizontal > 0.1f && mapCell.m_Right != null && mapCell.m_RouteRight)
 			{
 				this.m_CursorX = this.m_CursorX + 1;
 			}
 			// Down lowers y and up raises it, so row 0 is the bottom row.
-			if (num2 < -0.1f)
+			if (vertical < -0.1f)
 			{
 				if (mapCell.m_Down != null && mapCell.m_RouteDown)
 				{
 					this.m_CursorY = this.m_CursorY - 1;
 				}
 			}
-			else if (num2 > 0.1f && mapCell.m_Up != null && mapCell.m_RouteUp)
+			else if (vertical > 0.1f && mapCell.m_Up != null && mapCell.m_RouteUp)
 			{
 				this.m_CursorY = this.m_CursorY + 1;
 			}
@@ -117,24 +91,9 @@ public class Map : MonoBehaviour
 	
 	private void Reset()
 	{
-		MapCell item;
-		IEnumerator enumerator = this.m_Cells.GetEnumerator();
-		try
+		foreach (MapCell cell in this.m_Cells)
 		{
-			while (enumerator.MoveNext())
-			{
-				item = (MapCell)enumerator.Current;
-				item.Reset();
-			}
-		}
-		finally
-		{
-			IDisposable disposable;
-			disposable = (enumerator as IDisposable);
-			if (disposable != null)
-			{
-				disposable.Dispose();
-			}
+			cell.Reset();
 		}
 	}
 	
@@ -145,8 +104,7 @@ public class Map : MonoBehaviour
 	public MapCell Cell(int x, int y)
 	{
 		Console.WriteLine(string.Concat("", x, y * this.m_CellsWide));
-		int num;
-		num = x + y * this.m_CellsWide;
-		return this.m_Cells[num] as MapCell;
+		int index = x + y * this.m_CellsWide;
+		return this.m_Cells[index] as MapCell;
 	}
 }

@@ -61,10 +61,6 @@ public class MapCell : MonoBehaviour
 	
 	public bool m_RouteRight = true;
 	
-	public MapCell()
-	{
-	}
-	
 	/// <summary>
 	/// Each ray reaches 45% of the way to the neighbour so the two cells' rays do not overlap.
 	/// </summary>
@@ -72,31 +68,27 @@ public class MapCell : MonoBehaviour
 	{
 		if (this.m_Up != null)
 		{
-			Vector3 vector;
-			vector = this.m_Up.transform.position - base.transform.position;
+			Vector3 toUp = this.m_Up.transform.position - base.transform.position;
 			Gizmos.color = Color.red;
-			Gizmos.DrawRay(base.transform.position, vector * 0.45f);
+			Gizmos.DrawRay(base.transform.position, toUp * 0.45f);
 		}
 		if (this.m_Down != null)
 		{
-			Vector3 vector2;
-			vector2 = this.m_Down.transform.position - base.transform.position;
+			Vector3 toDown = this.m_Down.transform.position - base.transform.position;
 			Gizmos.color = Color.yellow;
-			Gizmos.DrawRay(base.transform.position, vector2 * 0.45f);
+			Gizmos.DrawRay(base.transform.position, toDown * 0.45f);
 		}
 		if (this.m_Left != null)
 		{
-			Vector3 vector3;
-			vector3 = this.m_Left.transform.position - base.transform.position;
+			Vector3 toLeft = this.m_Left.transform.position - base.transform.position;
 			Gizmos.color = Color.green;
-			Gizmos.DrawRay(base.transform.position, vector3 * 0.45f);
+			Gizmos.DrawRay(base.transform.position, toLeft * 0.45f);
 		}
 		if (this.m_Right != null)
 		{
-			Vector3 vector4;
-			vector4 = this.m_Right.transform.position - base.transform.position;
+			Vector3 toRight = this.m_Right.transform.position - base.transform.position;
 			Gizmos.color = Color.blue;
-			Gizmos.DrawRay(base.transform.position, vector4 * 0.45f);
+			Gizmos.DrawRay(base.transform.position, toRight * 0.45f);
 		}
 	}
 	
@@ -114,15 +106,13 @@ public class MapCell : MonoBehaviour
 	[ContextMenu("Reset Cell")]
 	public void ResetCell()
 	{
-		TextMesh textMesh;
-		textMesh = (base.GetComponent(typeof(TextMesh)) as TextMesh);
+		TextMesh textMesh = (base.GetComponent(typeof(TextMesh)) as TextMesh);
 		// A route flag cannot stay set without a neighbour in that direction.
 		this.m_RouteUp = (this.m_Up != null && this.m_RouteUp);
 		this.m_RouteDown = (this.m_Down != null && this.m_RouteDown);
 		this.m_RouteLeft = (this.m_Left != null && this.m_RouteLeft);
 		this.m_RouteRight = (this.m_Right != null && this.m_RouteRight);
-		MapCell.Route route;
-		route = MapCell.Route.None;
+		MapCell.Route route = MapCell.Route.None;
 		route |= ((this.m_Up != null && this.m_RouteUp) ? MapCell.Route.Up : MapCell.Route.None);
 		route |= ((this.m_Down != null && this.m_RouteDown) ? MapCell.Route.Down : MapCell.Route.None);
 		route |= ((this.m_Left != null && this.m_RouteLeft) ? MapCell.Route.Left : MapCell.Route.None);
@@ -222,30 +212,29 @@ public class MapCell : MonoBehaviour
 	{
 		// Any non-empty type, such as a homeworld, becomes Empty.
 		this.m_Type = ((this.m_Type != MapCell.Type.Empty) ? MapCell.Type.Empty : MapCell.Type.Planet);
-		bool flag;
-		flag = (this.m_Type != MapCell.Type.Empty);
+		bool filled = (this.m_Type != MapCell.Type.Empty);
 		if (this.m_Up != null)
 		{
-			this.m_RouteUp = flag;
-			this.m_Up.m_RouteDown = flag;
+			this.m_RouteUp = filled;
+			this.m_Up.m_RouteDown = filled;
 			this.m_Up.ResetCell();
 		}
 		if (this.m_Down != null)
 		{
-			this.m_RouteDown = flag;
-			this.m_Down.m_RouteUp = flag;
+			this.m_RouteDown = filled;
+			this.m_Down.m_RouteUp = filled;
 			this.m_Down.ResetCell();
 		}
 		if (this.m_Left != null)
 		{
-			this.m_RouteLeft = flag;
-			this.m_Left.m_RouteRight = flag;
+			this.m_RouteLeft = filled;
+			this.m_Left.m_RouteRight = filled;
 			this.m_Left.ResetCell();
 		}
 		if (this.m_Right != null)
 		{
-			this.m_RouteRight = flag;
-			this.m_Right.m_RouteLeft = flag;
+			this.m_RouteRight = filled;
+			this.m_Right.m_RouteLeft = filled;
 			this.m_Right.ResetCell();
 		}
 		this.ResetCell();
