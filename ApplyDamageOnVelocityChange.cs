@@ -11,11 +11,7 @@ public class ApplyDamageOnVelocityChange : MonoBehaviour
 	/// <summary>
 	/// Starts at rest, so a body that is already moving on its first step is measured against zero.
 	/// </summary>
-	Vector3 m_PreviousVelocity = new Vector3((float)0.0, (float)0.0, (float)0.0);
-	
-	public ApplyDamageOnVelocityChange()
-	{
-	}
+	Vector3 m_PreviousVelocity = Vector3.zero;
 	
 	void  FixedUpdate ()
 	{

@@ -3,13 +3,9 @@ using UnityEngine;
 public class AutoAim : MonoBehaviour
 {
 	public Combatant m_Combatant;
-	public float m_OffAngle = (float)1.5;
+	public float m_OffAngle = 1.5f;
 	
 	Quaternion originalLocalRotation;
-	
-	public AutoAim()
-	{
-	}
 	
 	void  Awake ()
 	{

@@ -4,11 +4,7 @@ public class BeamWeapon : Bullet
 {
 	public LineRenderer m_LineRenderer;
 	public float m_NearCutOff;
-	public float m_Length = (float)80.0;
-	
-	public BeamWeapon()
-	{
-	}
+	public float m_Length = 80.0f;
 	
 	public float length {
 		get {

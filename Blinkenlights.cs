@@ -9,18 +9,18 @@ public class Blinkenlights : MonoBehaviour
 	public bool m_UseSet0 = true;
 	public Vector3[] m_Lights0;
 	public Color m_Colour0 = Color.white;
-	public float m_Size0 = (float)1.0;
-	public float m_Delay0 = (float)1.0;
+	public float m_Size0 = 1.0f;
+	public float m_Delay0 = 1.0f;
 	public float m_Offset0;
-	public float m_Duration0 = (float)0.2;
+	public float m_Duration0 = 0.2f;
 	public bool m_UseSet1;
 	public Vector3[] m_Lights1;
 	public Color m_Colour1 = Color.white;
-	public float m_Size1 = (float)1.0;
-	public float m_Delay1 = (float)1.0;
+	public float m_Size1 = 1.0f;
+	public float m_Delay1 = 1.0f;
 	public float m_Offset1;
 	public bool m_RandomInitialDelay;
-	public float m_Duration1 = (float)0.2;
+	public float m_Duration1 = 0.2f;
 	float m_InitialDelay;
 	
 	void  Start ()

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Bullet : MonoBehaviour
 {
-	public float m_Damage = (float)1.0;
+	public float m_Damage = 1.0f;
 	public GameObject m_BurstPrefab;
 	public GameObject m_HitBurstPrefab;
 	public GameObject m_MuzzleFlashPrefab;
@@ -85,7 +85,7 @@ public class Bullet : MonoBehaviour
 		if (m_MuzzleFlashPrefab) {
 			// The muzzle flash is placed at the firing pose and removed after 20 s.
 			Object o = Instantiate(m_MuzzleFlashPrefab, transform.position, transform.rotation);
-			Destroy(o, (float)20.0);
+			Destroy(o, 20.0f);
 		}
 	}
 	
@@ -121,13 +121,13 @@ public class Bullet : MonoBehaviour
 			
 			if (rigidbody && other.transform.root.rigidbody) {
 				// The push is 2.5% of this bullet's velocity, applied at the impact point.
-				other.transform.root.rigidbody.AddForceAtPosition(rigidbody.velocity * (float)0.025, transform.position );
+				other.transform.root.rigidbody.AddForceAtPosition(rigidbody.velocity * 0.025f, transform.position );
 			}
 		}
 		
 		if (m_BurstPrefab) {
 			Object o = Instantiate(m_BurstPrefab, transform.position + transform.rotation * m_BurstOffset, transform.rotation);
-			Destroy(o, (float)20.0);
+			Destroy(o, 20.0f);
 		}
 		
 		// Destroy takes effect at the end of the frame, so receivers of OnDestroyed can still read

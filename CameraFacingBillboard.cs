@@ -5,10 +5,6 @@ public class CameraFacingBillboard : MonoBehaviour
 	public Camera m_Camera;
 	public bool m_AxisAligned = true;
 	
-	public CameraFacingBillboard()
-	{
-	}
-	
 	void  Start ()
 	{
 		if (m_Camera == null) {

@@ -5,10 +5,6 @@ public class CameraOrbit : MonoBehaviour
 	public Transform m_Target;
 	public float m_Distance;
 	
-	public CameraOrbit()
-	{
-	}
-	
 	public Transform target {
 		get {
 			return m_Target;
@@ -23,8 +19,8 @@ public class CameraOrbit : MonoBehaviour
 		if (m_Target == null)
 			return;
 		
-		float mouseX = Input.GetAxis("Mouse X") * (float)0.1;
-		float mouseY = Input.GetAxis("Mouse Y") * (float)0.1; 
+		float mouseX = Input.GetAxis("Mouse X") * 0.1f;
+		float mouseY = Input.GetAxis("Mouse Y") * 0.1f; 
 		Vector3 targetUp = m_Target.rotation * Vector3.up;
 	
 		// If the camera lies on the target's up axis, the cross products are zero and mouse input

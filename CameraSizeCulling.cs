@@ -2,11 +2,7 @@ using UnityEngine;
 
 public class CameraSizeCulling : MonoBehaviour
 {
-	public float m_MinimumSize = (float)3.0;
-	
-	public CameraSizeCulling()
-	{
-	}
+	public float m_MinimumSize = 3.0f;
 	
 	void  OnTriggerEnter ( Collider c  )
 	{

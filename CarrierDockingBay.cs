@@ -19,10 +19,6 @@ public class CarrierDockingBay : MonoBehaviour
 	
 	ArrayList m_Fighters = new ArrayList();
 	
-	public CarrierDockingBay()
-	{
-	}
-	
 	void  Start ()
 	{
 		GlobalControls.carrierDockingBay = this;
@@ -50,7 +46,7 @@ public class CarrierDockingBay : MonoBehaviour
 		}
 		
 		// The squadron launches 3 s after Start.
-		Invoke("OnLaunchSquadron", (float)3.0);
+		Invoke("OnLaunchSquadron", 3.0f);
 	}
 	
 	void  OnTriggerEnter ( Collider other  )
@@ -134,7 +130,7 @@ public class CarrierDockingBay : MonoBehaviour
 				g.SendMessage("Launch", SendMessageOptions.DontRequireReceiver);
 			}
 			
-			yield return new WaitForSeconds((float)1.0);
+			yield return new WaitForSeconds(1.0f);
 		}
 		
 		// Runs after every launch slot has passed: 4 fighters delay the switch by 4 s.
@@ -142,15 +138,15 @@ public class CarrierDockingBay : MonoBehaviour
 		ChaseCamera camera = GlobalControls.mainCamera;
 		
 		camera.target = GlobalControls.player.transform;
-		camera.targetOffset = new Vector3((float)0.0, (float)1.0, (float)0.0);
-		camera.localOffset = new Vector3((float)0.0, (float)1.0, (float)-1.5);
+		camera.targetOffset = new Vector3(0.0f, 1.0f, 0.0f);
+		camera.localOffset = new Vector3(0.0f, 1.0f, -1.5f);
 		
-		yield return new WaitForSeconds((float)4.0);
+		yield return new WaitForSeconds(4.0f);
 		
 		GlobalControls.narrator.AddMessage("Phoenix: all units, focus attacks on leviathan systems.");
-		yield return new WaitForSeconds((float)2.0);
+		yield return new WaitForSeconds(2.0f);
 		GlobalControls.narrator.AddMessage("Phoenix: do not be distracted by fighter support or defenses.");
-		yield return new WaitForSeconds((float)2.0);
+		yield return new WaitForSeconds(2.0f);
 		GlobalControls.narrator.AddMessage("Phoenix: we will highlight weak points on your HUD as we identify them.");
 	}
 }

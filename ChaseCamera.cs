@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ChaseCamera : MonoBehaviour
 {
-	public float m_NormalisationFactor = (float)0.1;
+	public float m_NormalisationFactor = 0.1f;
 	public Transform m_Target;
 	public Vector3 m_LocalOffset;
 	public Vector3 m_TargetOffset;
@@ -15,10 +15,6 @@ public class ChaseCamera : MonoBehaviour
 	delegate void CameraMode ();
 	CameraMode m_CameraMode;
 	bool m_IsChaseModeReversed;
-	
-	public ChaseCamera()
-	{
-	}
 	
 	public Transform target {
 		get {

@@ -6,7 +6,4 @@ using UnityEngine;
 [AddComponentMenu("Map/Map Cursor")]
 public class MapCursor : MonoBehaviour
 {
-	public MapCursor()
-	{
-	}
 }

@@ -3,10 +3,6 @@ using UnityEngine;
 [AddComponentMenu("Image Effects/Sepia Tone")]
 public class SepiaToneEffect : ImageEffectBase
 {
-	public SepiaToneEffect()
-	{
-	}
-	
 	/// <summary>
 	/// Draws the source through the distortion helper with zero amount, zero centre and zero angle,
 	/// so the material alone sets the tone.
