@@ -22,13 +22,13 @@ public class BeamWeapon : Bullet
 		// layers 1 and 2. Its old layer is restored after the cast.
 		if (m_Creator) {
 			oldLayer = m_Creator.gameObject.layer;
-			m_Creator.gameObject.layer = 2;
+			m_Creator.gameObject.layer = (int)Layer.IgnoreRaycast;
 		}
 		
 		Vector3 forward = transform.forward;
 		RaycastHit hit = new RaycastHit();
 		// The ray starts m_NearCutOff ahead and covers only what remains of m_Length.
-		if (Physics.Raycast(transform.position + forward*m_NearCutOff, forward, out hit, m_Length - m_NearCutOff, ~((1<<1) | (1<<2)))) {
+		if (Physics.Raycast(transform.position + forward*m_NearCutOff, forward, out hit, m_Length - m_NearCutOff, ~((int)Layer.TransparentFXBit | (int)Layer.IgnoreRaycastBit))) {
 			m_BurstOffset = transform.InverseTransformPoint(hit.point);
 			BulletEffects(hit.collider);
 			length = m_NearCutOff + hit.distance;

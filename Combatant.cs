@@ -283,7 +283,7 @@ public sealed class Combatant : MonoBehaviour
 		RaycastHit hit;
 		// Layers 1 and 2 are masked out of the ray. The hit counts only if it lands within
 		// m_ProximityRadius of this combatant's position.
-		if (Physics.Raycast(point, direction, out hit, maxDistance, ~((1 << 1) | (1 << 2))))
+		if (Physics.Raycast(point, direction, out hit, maxDistance, ~((int)Layer.TransparentFXBit | (int)Layer.IgnoreRaycastBit)))
 		{
 			// Make sure something hit us
 			float dist = (transform.position - hit.point).magnitude;

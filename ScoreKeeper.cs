@@ -25,9 +25,9 @@ public class ScoreKeeper : MonoBehaviour
     {
         get
         {
-            // Layer 11 holds the scoreboard; visibility is that bit of the main camera's culling
-            // mask.
-            return (Camera.main.cullingMask & (1 << 11)) != 0;
+            // The scoreboard is on the score overlay layer; visibility is that layer's bit of the
+            // main camera's culling mask.
+            return (Camera.main.cullingMask & (int)Layer.ScoreOverlayBit) != 0;
         }        
         set
         {
@@ -36,11 +36,11 @@ public class ScoreKeeper : MonoBehaviour
             {
                 if (value)
                 {
-                    Camera.main.cullingMask |= (1 << 11);
+                    Camera.main.cullingMask |= (int)Layer.ScoreOverlayBit;
                 }
                 else
                 {
-                    Camera.main.cullingMask &= ~(1 << 11);
+                    Camera.main.cullingMask &= ~(int)Layer.ScoreOverlayBit;
                 }
             }
         }
@@ -129,7 +129,7 @@ public class ScoreKeeper : MonoBehaviour
 	{
 	    if (!m_Victory)
 	    {
-            Camera.main.cullingMask ^= (1 << 11);
+            Camera.main.cullingMask ^= (int)Layer.ScoreOverlayBit;
 	    }
 	}
 	

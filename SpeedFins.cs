@@ -15,8 +15,8 @@ public class SpeedFins : MonoBehaviour
 	{
 		// Quaternion.EulerAngles takes radians, so the degree values set in the inspector are
 		// converted once here.
-		m_MinimumAngle *= Mathf.PI / 180.0f;
-		m_MaximumAngle *= Mathf.PI / 180.0f;
+		m_MinimumAngle *= Mathf.Deg2Rad;
+		m_MaximumAngle *= Mathf.Deg2Rad;
 		// The maximum speed must exceed the minimum, because Update divides by this difference.
 		m_SpeedDifference = m_MaximumSpeed - m_MinimumSpeed;
 	}

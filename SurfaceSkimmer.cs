@@ -28,8 +28,8 @@ public class SurfaceSkimmer : MonoBehaviour
 			RaycastHit hit1;
 			Vector3 surfaceNormal;
 			
-			// Layer mask 256 limits the rays to layer 8 only.
-			if (Physics.Raycast(transform.position, ray, out hit1, kRayLength, 256))
+			// The mask limits the rays to the skimmable surface layer.
+			if (Physics.Raycast(transform.position, ray, out hit1, kRayLength, (int)Layer.SkimmableSurfaceBit))
 			{
 				surfaceNormal = hit1.normal;
 				// Force grows with the error from hoverHeight: at 5 units with hoverHeight 3 and
@@ -39,7 +39,7 @@ public class SurfaceSkimmer : MonoBehaviour
 				
 				RaycastHit hit2;
 				// A second ray tilted toward travel direction blends in the slope ahead.
-				if (Physics.Raycast(transform.position, ray + rigidbody.velocity.normalized, out hit2, kRayLength, 256))
+				if (Physics.Raycast(transform.position, ray + rigidbody.velocity.normalized, out hit2, kRayLength, (int)Layer.SkimmableSurfaceBit))
 				{
 					surfaceNormal = (surfaceNormal + hit2.normal).normalized;
 				}

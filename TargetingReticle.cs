@@ -4,9 +4,9 @@ public class TargetingReticle : MonoBehaviour
 {
 	public Camera m_Camera;
 	/// <summary>
-	/// -5 clears bit 2, leaving every layer except layer 2 included.
+	/// Every layer except Ignore Raycast.
 	/// </summary>
-	public LayerMask m_LayerMask = -5;
+	public LayerMask m_LayerMask = ~(int)Layer.IgnoreRaycastBit;
 	public float m_NearCutOff = 2.0f;
 	
 	TextMesh m_TextMesh;

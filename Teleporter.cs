@@ -46,7 +46,7 @@ public class Teleporter : MonoBehaviour
 			{
 				r.material.color = Color.clear;
 				// An object starting away begins fully transparent on layer 1.
-				r.gameObject.layer = 1;
+				r.gameObject.layer = (int)Layer.TransparentFX;
 			}
 		}
 	}
@@ -78,7 +78,7 @@ public class Teleporter : MonoBehaviour
 		m_Light.enabled = true;
 		foreach (Renderer r in m_Renderers)
 		{
-			r.gameObject.layer = 0;
+			r.gameObject.layer = (int)Layer.Default;
 		}
 		
 		float startTime = Time.time;
@@ -113,7 +113,7 @@ public class Teleporter : MonoBehaviour
 		foreach (Renderer r in m_Renderers)
 		{
 			// Layer 1 is set once the object switches to the teleporting material.
-			r.gameObject.layer = 1;
+			r.gameObject.layer = (int)Layer.TransparentFX;
 		}
 
 		startTime = Time.time;
@@ -152,7 +152,7 @@ public class Teleporter : MonoBehaviour
 		m_Light.enabled = true;
 		foreach (Renderer r in m_Renderers)
 		{
-			r.gameObject.layer = 1;
+			r.gameObject.layer = (int)Layer.TransparentFX;
 		}
 		
 		float startTime = Time.time;
@@ -184,7 +184,7 @@ public class Teleporter : MonoBehaviour
 		
 		foreach (Renderer r in m_Renderers)
 		{
-			r.gameObject.layer = 0;
+			r.gameObject.layer = (int)Layer.Default;
 		}
 		
 		startTime = Time.time;

@@ -34,8 +34,8 @@ public class Torpedo : Bullet
         m_InitialVector = transform.forward;
         RaycastHit hit;
         // The ray starts 2 units ahead of the nose so it does not hit the torpedo's own collider;
-        // the layer mask -7 has every bit set except bits 1 and 2.
-        if (Physics.Raycast(transform.position+m_InitialVector*2, m_InitialVector, out hit, m_MaximumRange, -7)) {
+        // the mask leaves out layers 1 and 2.
+        if (Physics.Raycast(transform.position+m_InitialVector*2, m_InitialVector, out hit, m_MaximumRange, ~((int)Layer.TransparentFXBit | (int)Layer.IgnoreRaycastBit))) {
             m_Target = hit.collider.transform;
             m_TargetPoint = m_Target.InverseTransformPoint(hit.point);
             m_TargetNormal = m_Target.InverseTransformDirection(hit.normal);
