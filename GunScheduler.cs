@@ -137,7 +137,7 @@ public class GunScheduler : MonoBehaviour {
 				sound.Play();
 			}
 			// Moves on to the next barrel, wrapping to 0 after the last.
-			m_GunSync = (m_GunSync += 1) % m_NumGuns;
+			m_GunSync = (m_GunSync + 1) % m_NumGuns;
 			m_LastFiringTime = Time.time;
 			m_RoundsLoaded--;
 			// Each shot resets the reload timer, so reloading only begins after m_ReloadDelay

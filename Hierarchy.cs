@@ -13,11 +13,11 @@ public class Hierarchy: MonoBehaviour
 
 		do {
 			Component c = t.GetComponent( type );
-			if ((c!=null)) {
+			if (c!=null) {
 				return c;
 			}
 			t = t.parent;
-		} while ((t!=null));
+		} while (t!=null);
 		return null;
 	}
 

@@ -9,7 +9,7 @@ public sealed class PilotFlyStraight : MonoBehaviour
 	public ParticleEmitter gunLeft;
 	public ParticleEmitter gunRight;
 	
-	Combatant m_TargetComponent;
+	Combatant m_Combatant;
 	
 	float timeUntilChange = 0;
 
@@ -34,8 +34,8 @@ public sealed class PilotFlyStraight : MonoBehaviour
 
 	void Start ()
 	{
-		m_TargetComponent = (Combatant)GetComponent(typeof(Combatant));
-		m_TargetComponent.AddToRadar();
+		m_Combatant = (Combatant)GetComponent(typeof(Combatant));
+		m_Combatant.AddToRadar();
 	}
 
 	void FixedUpdate()

@@ -47,7 +47,7 @@ public class PilotGunship : Pilot
 		// With no target the pilot only searches and leaves all controls as they were.
 		if (!m_Target)
 		{
-			m_Target = (Combatant)m_Combatant.FindBestTarget(transform, 1000.0f, 180.0f);
+			m_Target = m_Combatant.FindBestTarget(transform, 1000.0f, 180.0f);
 			m_Combatant.attackingTarget = m_Target;
 			
 			return;
@@ -248,15 +248,15 @@ public class PilotGunship : Pilot
 	{	
 		while (enabled)
 		{
-			Combatant previousTarget = m_Combatant.FindBestTarget(transform, 1000.0f, 180.0f);
+			Combatant bestTarget = m_Combatant.FindBestTarget(transform, 1000.0f, 180.0f);
 			// A closer candidate replaces the current target only on this periodic check.
-			if (m_Target && previousTarget)
+			if (m_Target && bestTarget)
 			{
 				float currentDistance = (m_Target.transform.position - transform.position).magnitude;
-				float prevDistance = (previousTarget.transform.position - transform.position).magnitude;
-				if (prevDistance < currentDistance)
+				float bestDistance = (bestTarget.transform.position - transform.position).magnitude;
+				if (bestDistance < currentDistance)
 				{
-					m_Target = previousTarget;
+					m_Target = bestTarget;
 					m_Combatant.attackingTarget = m_Target;
 				}
 			}
@@ -264,9 +264,9 @@ public class PilotGunship : Pilot
 			{
 				NewAction(Action.Escort);
 			}
-			else if (previousTarget)
+			else if (bestTarget)
 			{
-				m_Target = previousTarget;
+				m_Target = bestTarget;
 				m_Combatant.attackingTarget = m_Target;
 			}
 			

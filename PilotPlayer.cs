@@ -78,21 +78,21 @@ public class PilotPlayer : Pilot {
 			} else m_DeltaY = mouseAxisY;
 
 			float conventionalAxisY = Input.GetAxis("Pitch");
-			float conventionalAxixX = Input.GetAxis("Yaw");
+			float conventionalAxisX = Input.GetAxis("Yaw");
 
 			// Any keyboard or stick input on an axis cancels the held mouse delta for that axis.
 			if (Mathf.Abs(conventionalAxisY) > 0.1f) {
 				m_DeltaY = 0;
 			}
 
-			if (Mathf.Abs(conventionalAxixX) > 0.1f) {
+			if (Mathf.Abs(conventionalAxisX) > 0.1f) {
 				m_DeltaX = 0;
 			}
 
 			// Cubic mouse response on top of the conventional axes
 			fighter.yokePitch = Mathf.Clamp(conventionalAxisY + m_DeltaY * m_DeltaY * m_DeltaY, -1, 1)
 				* (GlobalControls.invertYAxis ? -1.0f : 1.0f);
-			fighter.yokeYaw = Mathf.Clamp(conventionalAxixX + m_DeltaX * m_DeltaX * m_DeltaX, -1, 1);
+			fighter.yokeYaw = Mathf.Clamp(conventionalAxisX + m_DeltaX * m_DeltaX * m_DeltaX, -1, 1);
 			
 			fighter.yokeRoll = Input.GetAxis("Roll");
 			fighter.throttle = Input.GetAxis("Speed");

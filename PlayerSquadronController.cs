@@ -90,12 +90,11 @@ public class PlayerSquadronController : MonoBehaviour
         {
             if (playerCandidate)
             {
-                // Despite its name, this holds the plain distance; the comparison works the same
-                // either way. Distance is measured from this controller, not from the dead player.
-                float distanceSquared = (playerCandidate.transform.position - transform.position).magnitude;
-                if (distanceSquared < closest)
+                // Distance is measured from this controller, not from the dead player.
+                float distance = (playerCandidate.transform.position - transform.position).magnitude;
+                if (distance < closest)
                 {
-                    closest = distanceSquared;
+                    closest = distance;
                     closestCandidate = playerCandidate;
                 }
             }

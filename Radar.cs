@@ -295,10 +295,10 @@ public class Radar : MonoBehaviour
 
 	private Vector3 GetMarkerPosition(Transform target)
 	{
-		Vector3 pixelCoordinate = m_MainCamera.WorldToViewportPoint(target.position);
+		Vector3 viewportPoint = m_MainCamera.WorldToViewportPoint(target.position);
 		// Viewport coordinates are recentred on zero and x is scaled by aspect so distance from
 		// the centre is the same in both axes.
-		Vector3 markerPosition = new Vector3((pixelCoordinate.x - 0.5f) * m_AspectRatio, pixelCoordinate.y - 0.5f, 0.0f);
+		Vector3 markerPosition = new Vector3((viewportPoint.x - 0.5f) * m_AspectRatio, viewportPoint.y - 0.5f, 0.0f);
 		return markerPosition;
 	}
 
